@@ -54,10 +54,10 @@ public static class Build
         return Object(name, parent, typeof(RectTransform)).AddComponent<TMP_InputField>();
     }
 
-    public static T Prefab<T>(string path, Action<GameObject> build) where T : UnityEngine.Object
+    public static GameObject Prefab(string path, Action<GameObject> build, params Type[] components)
     {
-        GameObject prefab = Engine.BuildAsset(path.Substring(path.LastIndexOf('/') + 1), build);
+        GameObject prefab = Engine.BuildAsset(path.Substring(path.LastIndexOf('/') + 1), build, components);
         Resources.Register(path, prefab);
-        return prefab as T;
+        return prefab;
     }
 }

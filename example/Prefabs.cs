@@ -5,10 +5,29 @@ public static partial class Prefabs
 {
     public static void Register()
     {
-        Build.Prefab<GameObject>("NetworkManager", go =>
+        Build.Prefab("NetworkManager", go =>
         {
             go.AddComponent<PhotonView>();
             go.AddComponent<PhotonLauncher>();
+        });
+        Weapons();
+        Characters();
+    }
+
+    static void Weapons()
+    {
+        Build.Prefab("Weapons/Sword", go =>
+        {
+            Build.Object("Trail", go.transform).AddComponent<TrailRenderer>();
+        });
+        Build.Prefab("Weapons/Trident", go => Build.Object("Trail", go.transform).AddComponent<TrailRenderer>());
+        Build.Prefab("Weapons/Aegis", go =>
+        {
+            Trigger<BoxCollider>(go).size = new Vector3(1.2f, 2f, 1.2f);
+            InflictDamage damage = go.AddComponent<InflictDamage>();
+            damage.damage = 15;
+            damage.disableOnHit = true;
+            go.AddComponent<OnHit>().enabled = false;
         });
     }
 }

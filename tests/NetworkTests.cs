@@ -114,10 +114,7 @@ public class NetworkTests
         Assert.Contains("PlayerCount: 1/15 Players | 1/1 Ready Players", screen);
         Assert.DoesNotContain("[button] PlayButton", screen);
 
-        Run("click AddAIButton", "wait 0.1");
-        Assert.Contains("Error: Scene 'MainScene' couldn't be loaded", LoadFails("PlayButton"));
-        Assert.StartsWith("== MainMenuScene", Run("click ExitButton", "wait 0.1", "show"));
-        Assert.False(PhotonNetwork.inRoom);
+        Assert.StartsWith("== MainScene", Run("click AddAIButton", "wait 0.1", "click PlayButton", "wait 0.1", "show"));
     }
 
     [Fact]
@@ -130,6 +127,8 @@ public class NetworkTests
         Assert.Contains("PlayerCount: 15/15 Players | 15/15 Ready Players", Run("wait 0.1", "show"));
         Assert.Equal(14, GameController.AICount);
         Assert.Equal(1, PhotonNetwork.room.MaxPlayers);
+        Assert.StartsWith("== MainMenuScene", Run("click ExitButton", "wait 0.1", "show"));
+        Assert.False(PhotonNetwork.inRoom);
     }
 
     [Fact]

@@ -12,5 +12,6 @@ public static partial class Scenes
         Engine.RegisterScene("HostCreateScene", HostCreate);
         Engine.RegisterScene("JoinHostScene", JoinHost);
         Engine.RegisterScene("LobbyScene", Lobby);
+        Engine.RegisterScene("MainScene", MainArena);
     }
 }

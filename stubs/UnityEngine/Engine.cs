@@ -27,12 +27,12 @@ namespace UnityEngine
         public static int Frame { get { return frame; } }
 
         // Objects made inside build are assets (prefabs): outside every scene, with no life cycle of their own
-        public static GameObject BuildAsset(string name, Action<GameObject> build)
+        public static GameObject BuildAsset(string name, Action<GameObject> build, params Type[] components)
         {
             buildingAssets++;
             try
             {
-                var go = new GameObject(name);
+                var go = new GameObject(name, components);
                 build(go);
                 return go;
             }
