@@ -6,7 +6,7 @@ using UnityEngine.UI;
 // The player, AICharacter and AthenaMinion prefabs, and what they carry
 public static partial class Prefabs
 {
-    static GameObject Child(GameObject parent, string name, Vector3 localPosition, bool active = true)
+    public static GameObject Child(GameObject parent, string name, Vector3 localPosition, bool active = true)
     {
         GameObject go = Build.Object(name, parent.transform);
         go.transform.localPosition = localPosition;
@@ -19,6 +19,18 @@ public static partial class Prefabs
         T c = go.AddComponent<T>();
         c.isTrigger = true;
         return c;
+    }
+
+    // the health bar over a character, with its damage numbers
+    public static HealthBar HealthBar(GameObject go)
+    {
+        HealthBar bar = go.AddComponent<HealthBar>();
+        bar.healthBarCanvas = Child(go, "HealthBarCanvas", new Vector3(0, 2.5f, 0), false);
+        bar.healthBarFill = Build.Image(Build.Canvas("Bar", bar.healthBarCanvas.transform).transform, "Fill");
+        bar.damageIndicatorCanvas = Child(go, "DamageCanvas", new Vector3(0, 2.5f, 0));
+        bar.damagePrefab = Resources.Load<GameObject>("DamageNumber");
+        bar.green = Color.green;
+        return bar;
     }
 
     static InflictDamage Damage(GameObject go, CharacterStats owner, int damage, bool disableOnHit = false)
@@ -124,12 +136,7 @@ public static partial class Prefabs
         inventory.offHandAttachment = Child(go, "OffHand", new Vector3(-0.4f, 1, 0.2f)).AddComponent<SkinnedMeshRenderer>();
         inventory.consumableFeedback = Child(go, "HealFeedback", Vector3.zero).AddComponent<ParticleSystem>();
 
-        HealthBar bar = go.AddComponent<HealthBar>();
-        bar.healthBarCanvas = Child(go, "HealthBarCanvas", new Vector3(0, 2.5f, 0), false);
-        bar.healthBarFill = Build.Image(Build.Canvas("Bar", bar.healthBarCanvas.transform).transform, "Fill");
-        bar.damageIndicatorCanvas = Child(go, "DamageCanvas", new Vector3(0, 2.5f, 0));
-        bar.damagePrefab = Resources.Load<GameObject>("DamageNumber");
-        bar.green = Color.green;
+        HealthBar(go);
 
         go.AddComponent<SetPlayerColor>().thingsToColor = new Renderer[] { abilities.myBody };
         go.GetComponent<SetPlayerColor>().colors = new[] { Color.red, Color.blue, Color.green, new Color(1, 1, 0) };
@@ -152,11 +159,7 @@ public static partial class Prefabs
             go.AddComponent<OnPlayerSpawn>();
             go.AddComponent<SetLayerIfLocal>();
             go.GetComponent<Inventory>().playerControls = true;
-            ActiveItem active = go.AddComponent<ActiveItem>();
-            active.activeItemCollider = Child(go, "AcidPool", Vector3.zero, false);
-            active.activeItemIndicator = Child(go, "AcidIndicator", Vector3.zero, false);
-            active.medusaHeadCollider = Child(go, "MedusaGaze", Vector3.zero, false);
-            active.medusaHeadIndicator = Child(go, "MedusaIndicator", Vector3.zero, false);
+            ActiveItems(go);
         });
         Build.Prefab("AICharacter", go =>
         {

@@ -11,6 +11,7 @@ public static partial class Prefabs
             go.AddComponent<PhotonLauncher>();
         });
         Weapons();
+        Items();
         Characters();
     }
 

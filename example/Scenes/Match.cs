@@ -13,6 +13,7 @@ public static partial class Scenes
     static void MainArena()
     {
         Arena(false);
+        Camps();
     }
 
     // what MainScene and TutorialScene share; the HUD's scripts wake with the scene, before the controller hides it

@@ -187,8 +187,9 @@ namespace UnityEngine
                 {
                     Collider a = colliders[i], b = colliders[j];
                     if (!a.isTrigger && !b.isTrigger) continue;
-                    Rigidbody ra = a.attachedRigidbody;
-                    if (ra != null && ra == b.attachedRigidbody) continue;
+                    // as in Unity, a pair needs a rigidbody, and the colliders of one body don't meet
+                    Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+                    if (ra == rb) continue;
                     if (bounds[i].Intersects(bounds[j])) now.Add(Tuple.Create(a, b));
                 }
             }

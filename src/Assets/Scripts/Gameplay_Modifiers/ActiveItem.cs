@@ -294,9 +294,31 @@ public class ActiveItem : Photon.PunBehaviour, IPunObservable
         }
     }
 
+    // Display the gaze at the player, turned toward the click location
+    // Lasts for 2.5 seconds before disappearing
     private IEnumerator MedusaHead(Vector3 worldPos)
     {
-        yield return null;
+        float duration = 2.5f;
+
+        medusaHeadCollider.SetActive(true);
+        Transform oldParent = medusaHeadCollider.transform.parent;
+        medusaHeadCollider.transform.parent = transform.parent;
+
+        // change preset transform
+        Vector3 forward = worldPos - transform.position;
+        forward.y = 0;
+        medusaHeadCollider.transform.position = transform.position;
+        medusaHeadCollider.transform.rotation = Quaternion.LookRotation(forward);
+
+        float startTime = Time.time;
+        while (Time.time - startTime < duration)
+        {
+            yield return null;
+        }
+
+        // reset collider state
+        medusaHeadCollider.transform.parent = oldParent;
+        medusaHeadCollider.SetActive(false);
     }
 
     private IEnumerator MedusaHeadIndicator()
