@@ -53,11 +53,11 @@ public static partial class Scenes
         return killable;
     }
 
-    static LiftWall Wall(string name, Vector3 position, Vector3 size)
+    static GameObject Wall(string name, Vector3 position, Vector3 size)
     {
         GameObject wall = At(name, position);
         wall.AddComponent<BoxCollider>().size = size;
-        return wall.AddComponent<LiftWall>();
+        return wall;
     }
 
     static Item PlacedItem(Item.Name name, Vector3 position)
@@ -68,9 +68,9 @@ public static partial class Scenes
     // the arena's camps, walls, items on the ground and the ring of pillars
     static void Camps()
     {
-        Wall("CyclopsWall", new Vector3(24, 0, 0), new Vector3(1, 4, 8)).creature = Camp("Cyclops", new Vector3(30, 0, 0), false);
+        Wall("CyclopsWall", new Vector3(24, 0, 0), new Vector3(1, 4, 8)).AddComponent<LiftWall>().creature = Camp("Cyclops", new Vector3(30, 0, 0), false);
         Camp("Hydra", new Vector3(-30, 0, 20), true);
-        Wall("ShrineWall", new Vector3(20, 0, -16), new Vector3(8, 4, 1)).item = PlacedItem(Item.Name.Fleece, new Vector3(20, 0, -20));
+        Wall("ShrineWall", new Vector3(20, 0, -16), new Vector3(8, 4, 1)).AddComponent<LiftWall>().item = PlacedItem(Item.Name.Fleece, new Vector3(20, 0, -20));
 
         GameObject relics = At("RelicSpawner", new Vector3(0, 0, 15));
         relics.AddComponent<PhotonView>();

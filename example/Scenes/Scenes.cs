@@ -13,5 +13,6 @@ public static partial class Scenes
         Engine.RegisterScene("JoinHostScene", JoinHost);
         Engine.RegisterScene("LobbyScene", Lobby);
         Engine.RegisterScene("MainScene", MainArena);
+        Engine.RegisterScene("TutorialScene", Tutorial);
     }
 }
