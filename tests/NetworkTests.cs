@@ -29,13 +29,6 @@ public class NetworkTests
         return Run("click ConfirmButton", "wait 0.1", "show");
     }
 
-    static string LoadFails(string button)
-    {
-        int seen = Debug.history.Count;
-        Run("click " + button, "wait 0.1");
-        return string.Join("\n", Debug.history.Skip(seen));
-    }
-
     static Sprite SpriteOf(string name) { return GameObject.Find(name).GetComponent<Image>().sprite; }
 
     [Theory]
@@ -207,7 +200,7 @@ public class NetworkTests
         Assert.Contains("[button] AddAIButton", screen);
         Assert.DoesNotContain("[button] HeroPortrait1", screen);
         Assert.Contains("PlayerCount: 2/2 Players | 2/2 Ready Players", Run("click AddAIButton", "click AddAIButton", "wait 0.1", "show"));
-        Assert.Contains("Error: Scene 'TutorialScene' couldn't be loaded", LoadFails("PlayButton"));
+        Assert.StartsWith("== TutorialScene", Run("click PlayButton", "wait 0.1", "show"));
     }
 
     // HeroMenuScript is in no scene the game loads by name: this builds one for it
