@@ -110,10 +110,13 @@ public static partial class Prefabs
         bubble.knockback = false;
         bubble.flinch = false;
 
-        abilities.ultIndicator = Child(go, "LightningIndicator", Vector3.zero, false);
-        abilities.tidalWaveIndicator = Child(go, "TidalWaveIndicator", Vector3.zero, false);
-        abilities.ultCastIndicator = Child(go, "FlankIndicator", Vector3.zero, false);
-        abilities.ultTargetIndicator = Child(go, "FlankTarget", Vector3.zero, false);
+        // the indicators are saved shown, as they are edited, and hide when the character wakes
+        abilities.ultIndicator = Child(go, "LightningIndicator", Vector3.zero);
+        abilities.tidalWaveIndicator = Child(go, "TidalWaveIndicator", Vector3.zero);
+        abilities.ultCastIndicator = Child(go, "FlankIndicator", Vector3.zero);
+        abilities.ultTargetIndicator = Child(go, "FlankTarget", Vector3.zero);
+        foreach (GameObject indicator in new[] { abilities.ultIndicator, abilities.tidalWaveIndicator, abilities.ultCastIndicator, abilities.ultTargetIndicator })
+            indicator.AddComponent<DisableOnAwake>();
         abilities.ultCollider = Child(go, "FlankCollider", Vector3.zero, false);
         Trigger<SphereCollider>(abilities.ultCollider).radius = 1f;
         OnHit flankHit = abilities.ultCollider.AddComponent<OnHit>();
