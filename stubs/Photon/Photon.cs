@@ -266,11 +266,6 @@ public static class PhotonNetwork
         return connected;
     }
 
-    internal static void RaiseLocally(byte eventCode, object content, int senderId)
-    {
-        if (OnEventCall != null) OnEventCall(eventCode, content, senderId);
-    }
-
     public static void Reset()
     {
         rooms.Clear();
