@@ -194,8 +194,8 @@ public class ItemTests
         }
         GameObject pillars = GameObject.Find("Pillars");
         Transform[] ring = pillars.GetComponentsInChildren<Transform>().Where(t => t.name == "Pillar(Clone)").ToArray();
-        // six places around the circle; the loop's float angle reaches 2 pi again, so the first place gets a second pillar
-        Assert.Equal(7, ring.Length);
+        // six pillars, each in its own place around the circle
+        Assert.Equal(6, ring.Length);
         Assert.Equal(6, ring.Select(p => p.position.ToString()).Distinct().Count());
         Assert.All(ring, p => Assert.Equal(5f, Vector3.Distance(p.position, pillars.transform.position), 3));
     }

@@ -46,7 +46,7 @@ public class Spawner : Photon.PunBehaviour
                 {
                     float r = span / 2.0f;
                     float angleStep = 2.0f * Mathf.PI / count;
-                    for (float angle = 0.0f; angle <= 2.0f * Mathf.PI; angle += angleStep)
+                    for (float angle = 0.0f; angle < 2.0f * Mathf.PI - angleStep / 2; angle += angleStep)
                     {
                         position = r * (Mathf.Sin(angle) * transform.forward + Mathf.Cos(angle) * transform.right);
                         rotation = randomYRot ? Quaternion.Euler(0.0f, NextDegrees(rng.NextDouble()), 0.0f) : Quaternion.identity;
