@@ -133,6 +133,7 @@ public static partial class Scenes
         go.transform.rotation = Quaternion.Euler(30, 45, 0);
         go.transform.position = go.transform.rotation * new Vector3(0, 0, -20);
         Camera camera = go.AddComponent<Camera>();
+        camera.fieldOfView = 30;   // narrower than the 42 that Athena's map reveal widens to
         go.AddComponent<AudioListener>();
         go.AddComponent<CameraController>().offset = new Vector3(0, 0, -20);
         go.AddComponent<Spectator>();
