@@ -72,12 +72,12 @@ public static partial class Scenes
         Camp("Hydra", new Vector3(-30, 0, 20), true);
         Wall("ShrineWall", new Vector3(20, 0, -16), new Vector3(8, 4, 1)).AddComponent<LiftWall>().item = PlacedItem(Item.Name.Fleece, new Vector3(20, 0, -20));
 
-        GameObject relics = At("RelicSpawner", new Vector3(0, 0, 15));
+        GameObject relics = At("RelicSpawner", new Vector3(-25, 0, -25));
         relics.AddComponent<PhotonView>();
         ItemSpawner spawner = relics.AddComponent<ItemSpawner>();
         spawner.prefabsToSpawn = ItemPrefabs(Item.Name.Sandals, Item.Name.Blood, Item.Name.Medusa);
         spawner.probabilities = new List<float> { 1f, 1f, 1f };
-        GameObject food = At("FoodSpawner", new Vector3(0, 0, -15));
+        GameObject food = At("FoodSpawner", new Vector3(25, 0, 25));
         food.AddComponent<PhotonView>();
         spawner = food.AddComponent<ItemSpawner>();
         spawner.prefabsToSpawn = ItemPrefabs(Item.Name.AmbrosiaL, Item.Name.AmbrosiaM, Item.Name.AmbrosiaS);
