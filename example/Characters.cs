@@ -1,7 +1,5 @@
-using TMPro;
 using UnityEngine;
 using UnityEngine.AI;
-using UnityEngine.UI;
 
 // The player, AICharacter and AthenaMinion prefabs, and what they carry
 public static partial class Prefabs
@@ -141,8 +139,9 @@ public static partial class Prefabs
 
         HealthBar(go);
 
-        go.AddComponent<SetPlayerColor>().thingsToColor = new Renderer[] { abilities.myBody };
-        go.GetComponent<SetPlayerColor>().colors = new[] { Color.red, Color.blue, Color.green, new Color(1, 1, 0) };
+        SetPlayerColor colour = go.AddComponent<SetPlayerColor>();
+        colour.thingsToColor = new Renderer[] { abilities.myBody };
+        colour.colors = new[] { Color.red, Color.blue, Color.green, new Color(1, 1, 0) };
         go.AddComponent<DamageOverTime>();
         go.AddComponent<DisableAudioListenerIfNotLocalPlayer>();
     }

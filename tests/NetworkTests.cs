@@ -82,7 +82,7 @@ public class NetworkTests
         bool[] used = PhotonNetwork.room.CustomProperties["usedIDs"] as bool[];
         Assert.Equal(new[] { false, true, false }, used.Take(3));
         Run("other join", "wait 0.1");
-        PhotonPlayer newcomer = PhotonNetwork.playerList.Single(p => !p.IsLocal);
+        PhotonPlayer newcomer = PhotonNetwork.playerList.Single(p => p != PhotonNetwork.player);
         Assert.Equal(0, newcomer.CustomProperties["joinID"]);
         Assert.Equal(new[] { true, true, false }, used.Take(3));
     }

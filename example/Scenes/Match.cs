@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -12,12 +11,12 @@ public static partial class Scenes
     // MainScene: the arena, its ring of fire, the HUD and the game controller
     static void MainArena()
     {
-        Arena(false);
+        Arena();
         Camps();
     }
 
     // what MainScene and TutorialScene share; the HUD's scripts wake with the scene, before the controller hides it
-    static GameController Arena(bool tutorial)
+    static void Arena()
     {
         Camera camera = MainCamera();
         Transform canvas = Build.Canvas("Canvas").transform;
@@ -124,7 +123,6 @@ public static partial class Scenes
 
         Build.Add<EnableOnGameOver>(Build.Text(canvas, "GameOver", "Returning to the main menu...").gameObject);
         Build.Add<LoadMainSceneOnGameOver>(Build.Object("GameOverLoader"));
-        return controller;
     }
 
     static Camera MainCamera()

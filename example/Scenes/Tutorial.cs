@@ -40,7 +40,7 @@ public static partial class Scenes
     // TutorialScene: the arena without the shrinking, the lessons, an item and a monster on each side, and the gate
     static void Tutorial()
     {
-        Arena(true);
+        Arena();
         TutorialCanvasScript script = Build.Add<TutorialCanvasScript>(Build.Canvas("TutorialCanvas"));
         var texts = new Dictionary<string, GameObject>();
         foreach (var lesson in lessons)

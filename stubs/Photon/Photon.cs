@@ -34,13 +34,9 @@ namespace Photon
         public virtual void OnPhotonRandomJoinFailed(object[] codeAndMsg) { }
         public virtual void OnPhotonJoinRoomFailed(object[] codeAndMsg) { }
         public virtual void OnPhotonCreateRoomFailed(object[] codeAndMsg) { }
-        public virtual void OnCreatedRoom() { }
         public virtual void OnJoinedRoom() { }
-        public virtual void OnLeftRoom() { }
         public virtual void OnDisconnectedFromPhoton() { }
-        public virtual void OnPhotonPlayerConnected(PhotonPlayer newPlayer) { }
         public virtual void OnPhotonPlayerDisconnected(PhotonPlayer otherPlayer) { }
-        public virtual void OnMasterClientSwitched(PhotonPlayer newMasterClient) { }
     }
 }
 
@@ -55,7 +51,6 @@ public class PhotonStream
 {
     readonly Queue<object> data = new Queue<object>();
     public bool isWriting { get; internal set; }
-    public bool isReading { get { return !isWriting; } }
     public void SendNext(object obj) { data.Enqueue(obj); }
     public object ReceiveNext() { return data.Dequeue(); }
 }
@@ -68,10 +63,7 @@ public interface IPunObservable
 public class PhotonPlayer
 {
     public int ID { get; internal set; }
-    public string NickName = "";
     public ExitGames.Client.Photon.Hashtable CustomProperties { get; internal set; }
-    public bool IsLocal { get { return this == PhotonNetwork.player; } }
-    public bool IsMasterClient { get { return PhotonNetwork.room != null && PhotonNetwork.room.master == this; } }
 
     public PhotonPlayer(int id)
     {
@@ -88,8 +80,6 @@ public class PhotonPlayer
 public class RoomOptions
 {
     public byte MaxPlayers;
-    public bool IsVisible = true;
-    public bool IsOpen = true;
 }
 
 public class TypedLobby { }
@@ -102,7 +92,6 @@ public class Room
     internal int nextActor = 1;
     public string Name { get; internal set; }
     public byte MaxPlayers { get; set; }
-    public bool IsOpen = true;
     public int PlayerCount { get { return players.Count; } }
     public ExitGames.Client.Photon.Hashtable CustomProperties { get; private set; }
 
@@ -200,7 +189,7 @@ public static class PhotonNetwork
     {
         if (!connected || room != null) return false;
         Room r;
-        if (!rooms.TryGetValue(roomName ?? "", out r) || !r.IsOpen)
+        if (!rooms.TryGetValue(roomName ?? "", out r))
             Answer("OnPhotonJoinRoomFailed", Failure(32758, "Game does not exist"));
         else if (r.MaxPlayers > 0 && r.PlayerCount >= r.MaxPlayers)
             Answer("OnPhotonJoinRoomFailed", Failure(32765, "Game full"));
@@ -225,7 +214,6 @@ public static class PhotonNetwork
         room = new Room(roomName, roomOptions == null ? (byte)0 : roomOptions.MaxPlayers);
         rooms[roomName] = room;
         room.Join(player);
-        Answer("OnCreatedRoom");
         Answer("OnJoinedRoom");
         return true;
     }
@@ -282,7 +270,6 @@ public class PhotonView : UnityEngine.MonoBehaviour
     public int viewID;
     public int ownerId;
 
-    public bool isSceneView { get { return ownerId == 0; } }
     public bool isMine
     {
         get { return ownerId == PhotonNetwork.player.ID || (ownerId == 0 && PhotonNetwork.isMasterClient); }
@@ -360,7 +347,6 @@ public static class PhotonCloud
         var other = room.Join(new PhotonPlayer(0));
         others.Add(other);
         TakeSlot(room, other);
-        PhotonNetwork.Answer("OnPhotonPlayerConnected", other);
         return true;
     }
 
@@ -372,11 +358,7 @@ public static class PhotonCloud
         room.players.Remove(other);
         others.Remove(other);
         PhotonNetwork.Answer("OnPhotonPlayerDisconnected", other);
-        if (room.master == other)
-        {
-            room.master = room.players[0];
-            PhotonNetwork.Answer("OnMasterClientSwitched", room.master);
-        }
+        if (room.master == other) room.master = room.players[0];
         return true;
     }
 }

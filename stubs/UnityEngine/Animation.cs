@@ -47,11 +47,6 @@ namespace UnityEngine
         public void SetFloat(int id, float value) { floats[id] = value; }
         public void SetFloat(int id, float value, float dampTime, float deltaTime) { floats[id] = value; }
         public void SetFloat(string name, float value) { floats[StringToHash(name)] = value; }
-        public float GetFloat(int id)
-        {
-            float v;
-            return floats.TryGetValue(id, out v) ? v : 0f;
-        }
 
         // a played state runs for a second of scaled time, stays one more frame once complete, then its layer leaves it
         void Advance(float dt)
@@ -175,7 +170,6 @@ namespace UnityEngine.AI
         [NonSerialized] bool hasPath;
 
         public Vector3 nextPosition { get { return position; } set { position = value; } }
-        public Vector3 destination { get { return target; } set { SetDestination(value); } }
 
         public bool SetDestination(Vector3 target)
         {

@@ -24,7 +24,6 @@ namespace UnityEngine
 
         public static string ActiveScene { get; private set; }
         public static bool QuitRequested { get; internal set; }
-        public static int Frame { get { return frame; } }
 
         // Objects made inside build are assets (prefabs): outside every scene, with no life cycle of their own
         public static GameObject BuildAsset(string name, Action<GameObject> build, params Type[] components)

@@ -50,12 +50,6 @@ namespace UnityEngine
             t = Mathf.Clamp01(t);
             return a + (b - a) * t;
         }
-        public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDelta)
-        {
-            Vector3 d = target - current;
-            float m = d.magnitude;
-            return m <= maxDelta || m == 0 ? target : current + d / m * maxDelta;
-        }
         public static Vector3 ProjectOnPlane(Vector3 v, Vector3 normal)
         {
             float sq = Dot(normal, normal);
@@ -185,7 +179,6 @@ namespace UnityEngine
         public float r, g, b, a;
         public Color(float r, float g, float b, float a = 1f) { this.r = r; this.g = g; this.b = b; this.a = a; }
         public static Color white { get { return new Color(1, 1, 1); } }
-        public static Color black { get { return new Color(0, 0, 0); } }
         public static Color green { get { return new Color(0, 1, 0); } }
         public static Color red { get { return new Color(1, 0, 0); } }
         public static Color blue { get { return new Color(0, 0, 1); } }
@@ -258,11 +251,6 @@ namespace UnityEngine
         public Vector2 size { get { return new Vector2(width, height); } }
     }
 
-    public static class Random
-    {
-        static readonly System.Random rng = new System.Random();
-        public static float value { get { return (float)rng.NextDouble(); } }
-        public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
-        public static int Range(int min, int max) { return rng.Next(min, max); }
-    }
+    // Player.cs names it in a using alias
+    public static class Random { }
 }

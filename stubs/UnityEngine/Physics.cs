@@ -94,14 +94,13 @@ namespace UnityEngine
         protected override Vector3 LocalExtents { get { return new Vector3(radius, Math.Max(radius, height / 2), radius); } }
     }
 
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum ForceMode { Force, Impulse }
 
     public class Rigidbody : Component
     {
         public float mass = 1f;
         public float drag;
         public bool useGravity = true;
-        public bool isKinematic;
         public Vector3 velocity;
         [NonSerialized] Vector3? movePosition;
         [NonSerialized] Quaternion? moveRotation;
@@ -112,13 +111,7 @@ namespace UnityEngine
         public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
         public void AddForce(Vector3 force, ForceMode mode)
         {
-            switch (mode)
-            {
-                case ForceMode.Force: velocity += force / mass * Time.fixedDeltaTime; break;
-                case ForceMode.Acceleration: velocity += force * Time.fixedDeltaTime; break;
-                case ForceMode.Impulse: velocity += force / mass; break;
-                case ForceMode.VelocityChange: velocity += force; break;
-            }
+            velocity += mode == ForceMode.Impulse ? force / mass : force / mass * Time.fixedDeltaTime;
         }
 
         internal void Step(float dt)
@@ -127,7 +120,6 @@ namespace UnityEngine
             if (moveRotation.HasValue) transform.rotation = moveRotation.Value;
             movePosition = null;
             moveRotation = null;
-            if (isKinematic) return;
             if (useGravity) velocity += Physics.gravity * dt;
             Vector3 p = transform.position + velocity * dt;
             // the arena's floor

@@ -119,16 +119,12 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
-        public float volume = 1f;
-
         static void Played(AudioClip clip)
         {
             if (clip == null) Debug.LogWarning("PlayOneShot was called with a null AudioClip.");
             else Debug.Log("Sound: " + clip.name);
         }
 
-        public void Play() { Played(clip); }
         public void PlayOneShot(AudioClip clip) { Played(clip); }
         public void PlayOneShot(AudioClip clip, float volumeScale) { Played(clip); }
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { Played(clip); }
