@@ -200,6 +200,28 @@ public class ItemTests
         Assert.All(ring, p => Assert.Equal(5f, Vector3.Distance(p.position, pillars.transform.position), 3));
     }
 
+    // Jobs 26 and 19: the AI goes for an item it sees, and a dead character drops what it carried
+    [Fact]
+    public void TheAIPicksUpAnItemInSightAndDropsItWhenItDies()
+    {
+        Item helmet = Match(N.Helmet)[0];
+        Me.transform.position = new Vector3(20, 0, 20);
+        helmet.transform.position = AI.transform.position + new Vector3(4, 0, 0);
+        AI.GetComponent<AICharacterControl>().enabled = true;
+        Run("wait 0.1");
+        Assert.Same(helmet.transform, AI.GetComponent<AICharacterControl>().target);
+        Run("wait 2");
+        Assert.False(helmet.gameObject.activeSelf);
+        Assert.Contains(helmet, AI.GetComponent<Inventory>().items);
+        Assert.Equal(25, Stats(AI).armor);
+
+        Vector3 fell = AI.transform.position;
+        Stats(AI).HP = 0;
+        Run("wait 0.1");
+        Assert.True(helmet.gameObject.activeSelf);
+        Assert.True(Flat(fell, helmet.transform.position) < 1.5f);
+    }
+
     // Job 30
     [Fact]
     public void MonstersAttackPlayersInTheirAreaDirectlyOrByParticles()
