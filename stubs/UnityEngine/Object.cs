@@ -36,10 +36,6 @@ namespace UnityEngine
         {
             return Instantiation.Clone(original, parent, false, null, null);
         }
-        public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object
-        {
-            return Instantiation.Clone(original, parent, instantiateInWorldSpace, null, null);
-        }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             return Instantiation.Clone(original, null, true, position, rotation);
@@ -50,7 +46,6 @@ namespace UnityEngine
         }
 
         public static void Destroy(Object obj) { Engine.ScheduleDestroy(obj); }
-        public static void Destroy(Object obj, float t) { Engine.ScheduleDestroy(obj); }
 
         public static void DontDestroyOnLoad(Object target)
         {
