@@ -12,7 +12,7 @@ public static partial class Prefabs
         return go;
     }
 
-    static T Trigger<T>(GameObject go) where T : Collider
+    public static T Trigger<T>(GameObject go) where T : Collider
     {
         T c = go.AddComponent<T>();
         c.isTrigger = true;

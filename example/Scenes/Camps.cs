@@ -37,14 +37,11 @@ public static partial class Scenes
         breath.AddComponent<ParticleSystem>();
         if (particles)
         {
-            breath.AddComponent<SphereCollider>().isTrigger = true;
-            breath.GetComponent<SphereCollider>().radius = 6f;
+            Prefabs.Trigger<SphereCollider>(breath).radius = 6f;
             breath.AddComponent<ParticleBasedDamage>();
         }
         GameObject area = Prefabs.Child(creature, "AttackArea", Vector3.zero);
-        SphereCollider reach = area.AddComponent<SphereCollider>();
-        reach.isTrigger = true;
-        reach.radius = 6f;
+        Prefabs.Trigger<SphereCollider>(area).radius = 6f;
         CreatureAttack attack = area.AddComponent<CreatureAttack>();
         attack.particleSys = breath;
         attack.damagePerSecond = 10;

@@ -143,8 +143,7 @@ public static partial class Scenes
     static GameObject Ring()
     {
         GameObject ring = Build.Object("Ring");
-        CapsuleCollider area = ring.AddComponent<CapsuleCollider>();
-        area.isTrigger = true;
+        CapsuleCollider area = Prefabs.Trigger<CapsuleCollider>(ring);
         area.radius = 52.5f;
         area.height = 10f;
         ring.AddComponent<OutOfBounds>();

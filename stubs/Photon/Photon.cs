@@ -296,15 +296,7 @@ public class PhotonView : UnityEngine.MonoBehaviour
             MethodInfo m = Engine.FindMethod(mb.GetType(), methodName);
             if (m == null || !m.IsDefined(typeof(PunRPC), true) || m.GetParameters().Length != parameters.Length) continue;
             found = true;
-            try
-            {
-                object result = m.Invoke(mb, parameters);
-                if (result is System.Collections.IEnumerator) mb.StartCoroutine((System.Collections.IEnumerator)result);
-            }
-            catch (TargetInvocationException e)
-            {
-                Debug.LogException(e.InnerException);
-            }
+            Engine.Invoke(mb, m, parameters);
         }
         if (!found) Debug.LogError("PhotonView with ID " + viewID + " has no method \"" + methodName + "\" marked with the [PunRPC](C#) or @RPC(JS) property!");
     }

@@ -49,25 +49,13 @@ namespace UnityEngine
         public void SetFloat(string name, float value) { floats[StringToHash(name)] = value; }
 
         // a played state runs for a second of scaled time, stays one more frame once complete, then its layer leaves it
-        void Advance(float dt)
+        internal void Advance(float dt)
         {
             foreach (int layer in new List<int>(states.Keys))
             {
                 if (states[layer] == null) continue;
                 if (times[layer] >= 1f) states[layer] = null;
                 else times[layer] += dt * speed;
-            }
-        }
-
-        internal static void AdvanceAll(float dt)
-        {
-            foreach (GameObject go in Engine.LiveObjects())
-            {
-                if (!go.activeInHierarchy) continue;
-                foreach (Animator a in go.GetComponents<Animator>())
-                    if (a.enabled) a.Advance(dt);
-                foreach (AI.NavMeshAgent agent in go.GetComponents<AI.NavMeshAgent>())
-                    if (agent.enabled) agent.Advance();
             }
         }
     }

@@ -119,7 +119,12 @@ namespace UnityEngine
         internal static void Send(MonoBehaviour mb, string message, params object[] args)
         {
             MethodInfo m = FindMethod(mb.GetType(), message);
-            if (m == null || m.GetParameters().Length != args.Length) return;
+            if (m != null && m.GetParameters().Length == args.Length) Invoke(mb, m, args);
+        }
+
+        // a coroutine that a message or an RPC returns is started, as Unity and PUN do
+        internal static void Invoke(MonoBehaviour mb, MethodInfo m, object[] args)
+        {
             try
             {
                 object result = m.Invoke(mb, args);
@@ -189,10 +194,23 @@ namespace UnityEngine
             RunStarts();
             ForEachRunning("Update");
             RunCoroutines(false);
-            Animator.AdvanceAll(Time.deltaTime);
+            AdvanceComponents(Time.deltaTime);
             ForEachRunning("LateUpdate");
             RunCoroutines(true);
             EndOfFrame();
+        }
+
+        // the engine's own components: animator states and navigation agents
+        static void AdvanceComponents(float dt)
+        {
+            foreach (GameObject go in LiveObjects())
+            {
+                if (!go.activeInHierarchy) continue;
+                foreach (Animator a in go.GetComponents<Animator>())
+                    if (a.enabled) a.Advance(dt);
+                foreach (AI.NavMeshAgent agent in go.GetComponents<AI.NavMeshAgent>())
+                    if (agent.enabled) agent.Advance();
+            }
         }
 
         public static void RunSeconds(float seconds)
