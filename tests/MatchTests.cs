@@ -160,12 +160,14 @@ public class MatchTests
         Assert.Equal(Color.red, Powers(Me).myBody.material.color);
 
         ai.transform.position = new Vector3(-5, 0, 5);
-        Aim(new Vector3(-10, 0, 3));
+        Run("cursor 613 301");   // its ray meets the ground about (-11.5, 0, -0.9), a hair below y = 0
         Run("press Space", "wait 0.1");
         Assert.True(Powers(Me).dashTrail.activeSelf);
         Wait(0.5f);
-        Near(new Vector3(-10, 0, 3), Me.transform.position, 0.3f);
+        Near(new Vector3(-11.48f, 0, -0.93f), Me.transform.position);
         Assert.False(Powers(Me).dashTrail.activeSelf);
+        Wait(1);
+        Assert.Equal(0f, Me.transform.position.y);   // the floor holds it
 
         me.energy = me.maxEnergy;
         Aim(ai.transform.position);
@@ -540,6 +542,16 @@ public class MatchTests
     {
         StartMatch();
         HoldAI(new Vector3(10, 0, 10));
+        CharacterStats me = Stats(Me);
+        Me.transform.position = new Vector3(-40, 0, -40);   // 56.6 from the centre: out of the round ring
+        Wait(1.05f);
+        Assert.True(me.isOutofBounds);
+        Assert.Equal(80, me.HP);
+        Me.transform.position = new Vector3(-10, 0, 0);
+        Wait(1.5f);
+        Assert.False(me.isOutofBounds);
+        Assert.Equal(80, me.HP);
+
         Shrink ring = Object.FindObjectOfType<Shrink>();
         Wait(GameController.Instance.UITime - 9.5f);
         Assert.Equal("TimeUntilShrink: 0:09", Shown("TimeUntilShrink"));
@@ -557,12 +569,11 @@ public class MatchTests
         Near(new Vector3(0.5f, 0.5f, 0.5f), ring.miniMap.transform.localScale, 0.001f);
         Assert.Equal(26.25f, ring.fireEdge.shape.radius, 1);
 
-        CharacterStats me = Stats(Me);
         Walk(4, "S", "A");   // west, past the fire at x = -26.25
         Assert.True(me.isOutofBounds);
-        Assert.Equal(90, me.HP);
+        Assert.Equal(70, me.HP);
         Wait(1);
-        Assert.Equal(80, me.HP);
+        Assert.Equal(60, me.HP);
         Walk(1, "W", "D");
         Assert.False(me.isOutofBounds);
         int hp = me.HP;
@@ -610,13 +621,13 @@ public class MatchTests
     public void TheAIHeadsBackWhenOutOfBounds()
     {
         StartMatch();
-        GameObject ai = HoldAI(new Vector3(60, 0, 60));
+        GameObject ai = HoldAI(new Vector3(45, 0, 45));
         Release(ai);
         Wait(0.1f);
         Assert.True(Stats(ai).isOutofBounds);
         Wait(4);
         Vector3 p = ai.transform.position;
-        Assert.True(p.x < 50 && p.z < 50, "still out at " + p);
+        Assert.True(p.magnitude < 53, "still out at " + p);
         Assert.False(Stats(ai).isOutofBounds);
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for Unity's physics: colliders with world bounds, trigger messages each physics step,
-// raycasts against solid colliders, and rigidbodies moved by MovePosition/AddForce with drag.
+// Stand-in for Unity's physics: colliders (boxes by their world bounds, spheres and capsules by their round shape), trigger
+// messages each physics step, raycasts against solid colliders, and rigidbodies moved by MovePosition/AddForce with drag.
 using System;
 using System.Collections.Generic;
 
@@ -52,10 +52,22 @@ namespace UnityEngine
 
         public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
 
+        // a sphere or capsule: the segment that its radius sweeps, in the world
+        internal virtual bool Round(out Vector3 a, out Vector3 b, out float radius)
+        {
+            a = b = Vector3.zero;
+            radius = 0;
+            return false;
+        }
+
         public Bounds bounds
         {
             get
             {
+                Vector3 a, b;
+                float radius;
+                if (Round(out a, out b, out radius))
+                    return new Bounds((a + b) * 0.5f, new Vector3(Math.Abs(b.x - a.x), Math.Abs(b.y - a.y), Math.Abs(b.z - a.z)) + Vector3.one * (2 * radius));
                 Vector3 s = transform.lossyScale;
                 Vector3 e = Vector3.Scale(LocalExtents, new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z)));
                 Quaternion r = transform.rotation;
@@ -81,8 +93,13 @@ namespace UnityEngine
     {
         public Vector3 center;
         public float radius = 0.5f;
-        protected override Vector3 LocalCenter { get { return center; } }
-        protected override Vector3 LocalExtents { get { return Vector3.one * radius; } }
+        internal override bool Round(out Vector3 a, out Vector3 b, out float r)
+        {
+            Vector3 s = transform.lossyScale;
+            r = radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z)));
+            a = b = transform.TransformPoint(center);
+            return true;
+        }
     }
 
     public class CapsuleCollider : Collider
@@ -90,8 +107,16 @@ namespace UnityEngine
         public Vector3 center;
         public float radius = 0.5f;
         public float height = 2f;
-        protected override Vector3 LocalCenter { get { return center; } }
-        protected override Vector3 LocalExtents { get { return new Vector3(radius, Math.Max(radius, height / 2), radius); } }
+        // upright, as the scripts' capsules are
+        internal override bool Round(out Vector3 a, out Vector3 b, out float r)
+        {
+            Vector3 s = transform.lossyScale;
+            r = radius * Math.Max(Math.Abs(s.x), Math.Abs(s.z));
+            Vector3 c = transform.TransformPoint(center), half = transform.up * Math.Max(0f, height * Math.Abs(s.y) / 2 - r);
+            a = c - half;
+            b = c + half;
+            return true;
+        }
     }
 
     public enum ForceMode { Force, Impulse }
@@ -123,10 +148,10 @@ namespace UnityEngine
             if (useGravity) velocity += Physics.gravity * dt;
             Vector3 p = transform.position + velocity * dt;
             // the arena's floor
-            if (p.y < 0 && transform.position.y >= 0)
+            if (p.y < 0)
             {
                 p.y = 0;
-                velocity.y = 0;
+                velocity.y = Math.Max(0f, velocity.y);
             }
             transform.position = p;
             velocity *= Math.Max(0f, 1f - drag * dt);
@@ -182,7 +207,7 @@ namespace UnityEngine
                     // as in Unity, a pair needs a rigidbody, and the colliders of one body don't meet
                     Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
                     if (ra == rb) continue;
-                    if (bounds[i].Intersects(bounds[j])) now.Add(Tuple.Create(a, b));
+                    if (bounds[i].Intersects(bounds[j]) && Meet(a, b)) now.Add(Tuple.Create(a, b));
                 }
             }
             foreach (var pair in now)
@@ -198,6 +223,38 @@ namespace UnityEngine
             }
             touching = now;
             ParticleSystem.SendTriggers();
+        }
+
+        // boxes meet by their bounds; a round collider meets by its distance from the other's shape
+        static bool Meet(Collider a, Collider b)
+        {
+            Vector3 a0, a1, b0, b1;
+            float ra, rb;
+            if (!a.Round(out a0, out a1, out ra)) return !b.Round(out b0, out b1, out rb) || Meet(b, a);
+            bool round = b.Round(out b0, out b1, out rb);
+            Bounds box = b.bounds;
+            // the distance from a point of a's segment to b is convex along it, so a ternary search finds its least
+            Func<float, float> distance = t =>
+            {
+                Vector3 p = Vector3.Lerp(a0, a1, t);
+                if (round) return Vector3.Distance(p, Closest(b0, b1, p)) - rb;
+                Vector3 q = new Vector3(Math.Clamp(p.x, box.min.x, box.max.x), Math.Clamp(p.y, box.min.y, box.max.y), Math.Clamp(p.z, box.min.z, box.max.z));
+                return Vector3.Distance(p, q);
+            };
+            float lo = 0, hi = 1;
+            for (int i = 0; i < 40; i++)
+            {
+                float m1 = lo + (hi - lo) / 3, m2 = hi - (hi - lo) / 3;
+                if (distance(m1) < distance(m2)) hi = m2; else lo = m1;
+            }
+            return distance((lo + hi) / 2) <= ra;
+        }
+
+        static Vector3 Closest(Vector3 a, Vector3 b, Vector3 p)
+        {
+            Vector3 ab = b - a;
+            float length = ab.sqrMagnitude;
+            return length < 1e-12f ? a : Vector3.Lerp(a, b, Vector3.Dot(p - a, ab) / length);
         }
 
         static bool Alive(Collider c) { return c != null && c.enabled && c.gameObject.activeInHierarchy; }
