@@ -40,7 +40,6 @@ public class ItemTests
     {
         HostRoom("TutorialButton", "t");
         Run("click AddAIButton", "wait 0.1", "click PlayButton", "wait 1.2");
-        Freeze();
     }
 
     // the AI stands still and doesn't flinch
@@ -328,19 +327,38 @@ public class ItemTests
         Assert.Equal("Item", Lesson("press R", "wait 1.5"));
         Assert.True(script.item1.gameObject.activeSelf);
 
-        Take(script.item1);
-        Assert.Equal("Camp1", Lesson());
+        // the helmet is up and to the left of the dash's end: walk there
+        MatchTests.Walk(1, "W");
+        MatchTests.Walk(1.5f, "A");
+        Assert.Contains("Prompt: Press E to pick up Helmet\n", Run("show"));
+        Assert.Equal("Camp1", Lesson("press E", "wait 0.1"));
         Assert.Equal("Camp2", Lesson("press E", "wait 0.1"));
         Assert.Equal("Camp3", Lesson("press E", "wait 0.1"));
         GameObject monster = script.monster1.gameObject;
         Assert.True(monster.activeSelf);
-        Stats(monster).HP = 1;
-        Me.transform.position = monster.transform.position + new Vector3(2, 0, 0);
-        Run("wait 0.1");
+
+        // down to the monster, then slash, counter and call lightning until it falls
+        MatchTests.Walk(3.3f, "S", "D");
         Aim(monster.transform.position);
-        Assert.Equal("Final1", Lesson("press Mouse0", "wait 0.5"));
+        Run("hold Mouse0", "wait 0.5", "press Mouse1", "wait 5.5", "press Mouse1", "wait 4", "press R", "wait 1.5", "press Mouse1", "wait 5", "release Mouse0");
+        Assert.Equal("Final1", Lesson());
         Assert.Equal("Final2", Lesson("press E", "wait 0.1"));
         Assert.Equal("", Lesson("wait 2.6"));
+        Assert.Equal(100, Stats(AI).HP);   // the AI stood at the centre, out of sight of it all
+    }
+
+    [Fact]
+    public void ATutorialPlayerInSlotOneTakesTheRightHandSide()
+    {
+        Host.Start();
+        Run("other host t", "click TutorialButton", "click JoinButton", "wait 0.1", "type LobbyNameInput t", "click ConfirmButton", "wait 1");
+        PhotonNetwork.LoadLevel("TutorialScene");   // the host plays, and the room follows
+        Run("wait 1.2");
+        var script = Object.FindObjectOfType<TutorialCanvasScript>();
+        Assert.True(Me.transform.position.x > 0);
+        Assert.False(script.item2.gameObject.activeSelf);
+        Assert.False(script.monster2.gameObject.activeSelf);
+        Assert.True(script.item1.gameObject.activeSelf);
     }
 
     [Fact]

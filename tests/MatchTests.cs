@@ -51,7 +51,7 @@ public class MatchTests
     }
 
     // holds the keys for a while; how far the player went
-    static Vector3 Walk(float seconds, params string[] keys)
+    internal static Vector3 Walk(float seconds, params string[] keys)
     {
         Vector3 from = Me.transform.position;
         foreach (string k in keys) Host.Run("hold " + k);

@@ -16,7 +16,7 @@ public static partial class Scenes
     }
 
     // what MainScene and TutorialScene share; the HUD's scripts wake with the scene, before the controller hides it
-    static void Arena()
+    static GameController Arena()
     {
         Camera camera = MainCamera();
         Transform canvas = Build.Canvas("Canvas").transform;
@@ -123,6 +123,7 @@ public static partial class Scenes
 
         Build.Add<EnableOnGameOver>(Build.Text(canvas, "GameOver", "Returning to the main menu...").gameObject);
         Build.Add<LoadMainSceneOnGameOver>(Build.Object("GameOverLoader"));
+        return controller;
     }
 
     static Camera MainCamera()

@@ -37,10 +37,14 @@ public static partial class Scenes
         { "SpaceBarRed", "SpaceBarBlank" }, { "SpaceBarGreen", "SpaceBarBlank" }, { "RRed", "RBlank" }, { "RGreen", "RBlank" },
     };
 
-    // TutorialScene: the arena without the shrinking, the lessons, an item and a monster on each side, and the gate
+    // TutorialScene: the arena without the shrinking, the lessons, and a side for each of its two players, left and
+    // right of the gate, with an item and a monster camp beyond the sight of the AI that stands at the centre
     static void Tutorial()
     {
-        Arena();
+        List<Vector3> spawns = Arena().spawnPositions;
+        spawns.Clear();
+        spawns.Add(new Vector3(-25, 0, 0));
+        spawns.Add(new Vector3(25, 0, 0));
         TutorialCanvasScript script = Build.Add<TutorialCanvasScript>(Build.Canvas("TutorialCanvas"));
         var texts = new Dictionary<string, GameObject>();
         foreach (var lesson in lessons)
@@ -54,12 +58,12 @@ public static partial class Scenes
             typeof(TutorialCanvasScript).GetField(text.Key).SetValue(script, text.Value);
         }
 
-        script.item1 = PlacedItem(Item.Name.Helmet, new Vector3(-15, 0, 5));
-        script.item2 = PlacedItem(Item.Name.Helmet, new Vector3(15, 0, 5));
-        script.monster1 = Camp("Minotaur", new Vector3(-20, 0, -8), false);
-        script.monster2 = Camp("Cerberus", new Vector3(20, 0, -8), false);
-        Wall("MinotaurWall", new Vector3(-20, 0, -3), new Vector3(8, 4, 1)).AddComponent<LiftWall>().creature = script.monster1;
-        Wall("CerberusWall", new Vector3(20, 0, -3), new Vector3(8, 4, 1)).AddComponent<LiftWall>().creature = script.monster2;
-        Wall("Gate", new Vector3(0, 0, 20), new Vector3(40, 4, 1)).AddComponent<RaiseGateIfAI>();
+        script.item1 = PlacedItem(Item.Name.Helmet, new Vector3(-30, 0, 6));
+        script.item2 = PlacedItem(Item.Name.Helmet, new Vector3(30, 0, 6));
+        script.monster1 = Camp("Minotaur", new Vector3(-30, 0, -12), false);
+        script.monster2 = Camp("Cerberus", new Vector3(30, 0, -12), false);
+        Wall("MinotaurWall", new Vector3(-30, 0, -18), new Vector3(8, 4, 1)).AddComponent<LiftWall>().creature = script.monster1;
+        Wall("CerberusWall", new Vector3(30, 0, -18), new Vector3(8, 4, 1)).AddComponent<LiftWall>().creature = script.monster2;
+        Wall("Gate", Vector3.zero, new Vector3(1, 4, 100)).AddComponent<RaiseGateIfAI>();
     }
 }
