@@ -24,7 +24,7 @@ public static partial class Prefabs
         Build.Prefab("Weapons/Trident", go => Build.Object("Trail", go.transform).AddComponent<TrailRenderer>());
         Build.Prefab("Weapons/Aegis", go =>
         {
-            Trigger<BoxCollider>(go).size = new Vector3(1.2f, 2f, 1.2f);
+            Trigger<BoxCollider>(go).size = new Vector3(0.1f, 0.8f, 0.8f);   // a round shield, thin along its x
             InflictDamage damage = go.AddComponent<InflictDamage>();
             damage.damage = 15;
             damage.disableOnHit = true;

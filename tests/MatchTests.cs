@@ -230,11 +230,21 @@ public class MatchTests
     public void AthenaBashesRevealsTheMapParriesAndFlanks()
     {
         StartMatch(Abilities.God.Athena);
-        GameObject ai = HoldAI(new Vector3(-10, 0, 1.5f));
+        GameObject ai = AI;
         CharacterStats me = Stats(Me), foe = Stats(ai);
+        Aim(ai.transform.position);   // it walks up from its spawn and strikes into the parry
+        for (int i = 0; i < 100 && Vector3.Distance(ai.transform.position, Me.transform.position) > 2.6f; i++) Wait(0.05f);
+        Vector3 from = Me.transform.position;
+        Run("press Space", "wait 1.2");
+        Assert.True(Vector3.Distance(from, Me.transform.position) > 6, "no dash: " + Me.transform.position);
+        Assert.Equal(85, foe.HP);
+        Assert.Equal(100, me.HP);
+        Assert.Equal(0f, Me.transform.position.y);
+
+        HoldAI(Me.transform.position + new Vector3(0, 0, 1.5f));
         Aim(ai.transform.position);
         Run("press Mouse0", "wait 0.6");
-        Assert.Equal(75, foe.HP);
+        Assert.Equal(60, foe.HP);
 
         Transform foeBar = ai.GetComponent<HealthBar>().healthBarFill.transform.parent;
         Run("press Mouse1", "wait 0.3");
@@ -245,14 +255,6 @@ public class MatchTests
         Wait(2);
         Assert.Equal(30f, Camera.main.fieldOfView);
         Assert.Equal(1f, foeBar.localScale.x);
-
-        ai.transform.position = new Vector3(-10, 0, 1.8f);
-        Run("press Space", "wait 0.1");
-        Powers(ai).Primary();   // struck while parrying
-        Wait(1.2f);
-        Assert.True(Me.transform.position.z > 5, "no dash: " + Me.transform.position);
-        Assert.Equal(60, foe.HP);
-        Assert.Equal(100, me.HP);
 
         ai.transform.position = Me.transform.position + new Vector3(0, 0, -1.5f);
         me.energy = me.maxEnergy;
