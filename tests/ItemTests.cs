@@ -337,10 +337,10 @@ public class ItemTests
         GameObject monster = script.monster1.gameObject;
         Assert.True(monster.activeSelf);
 
-        // down to the monster, then slash, counter and call lightning until it falls
+        // down to the monster, and slash until it falls
         MatchTests.Walk(3.3f, "S", "D");
         Aim(monster.transform.position);
-        Run("hold Mouse0", "wait 0.5", "press Mouse1", "wait 5.5", "press Mouse1", "wait 4", "press R", "wait 1.5", "press Mouse1", "wait 5", "release Mouse0");
+        Run("hold Mouse0", "wait 7", "release Mouse0");
         Assert.Equal("Final1", Lesson());
         Assert.Equal("Final2", Lesson("press E", "wait 0.1"));
         Assert.Equal("", Lesson("wait 2.6"));

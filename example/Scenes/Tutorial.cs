@@ -62,6 +62,9 @@ public static partial class Scenes
         script.item2 = PlacedItem(Item.Name.Helmet, new Vector3(30, 0, 6));
         script.monster1 = Camp("Minotaur", new Vector3(-30, 0, -12), false);
         script.monster2 = Camp("Cerberus", new Vector3(30, 0, -12), false);
+        // a first monster, weaker than the arena's, that a new player can beat whatever it carries
+        foreach (Killable monster in new[] { script.monster1, script.monster2 })
+            monster.GetComponent<CharacterStats>().maxHP = 50;
         Wall("MinotaurWall", new Vector3(-30, 0, -18), new Vector3(8, 4, 1)).AddComponent<LiftWall>().creature = script.monster1;
         Wall("CerberusWall", new Vector3(30, 0, -18), new Vector3(8, 4, 1)).AddComponent<LiftWall>().creature = script.monster2;
         Wall("Gate", Vector3.zero, new Vector3(1, 4, 100)).AddComponent<RaiseGateIfAI>();
