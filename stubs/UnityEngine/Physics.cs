@@ -242,7 +242,7 @@ namespace UnityEngine
                 return Vector3.Distance(p, q);
             };
             float lo = 0, hi = 1;
-            for (int i = 0; i < 40; i++)
+            for (int i = 0; i < 40 && a0 != a1; i++)   // a sphere's segment is a point: nothing to search
             {
                 float m1 = lo + (hi - lo) / 3, m2 = hi - (hi - lo) / 3;
                 if (distance(m1) < distance(m2)) hi = m2; else lo = m1;
