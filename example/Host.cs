@@ -48,6 +48,7 @@ public static class Host
                 Input.QueueKey(Key(rest), false);
                 return "";
             case "cursor":
+                if (words.Length < 3) return "cursor needs X and Y";
                 Input.mousePosition = new Vector3(Number(words[1]), Number(words[2]), 0);
                 return "";
             case "point":

@@ -119,6 +119,19 @@ public class ItemTests
         Assert.Equal("rect", Slot("ActiveSlot").sprite.name);
     }
 
+    // Jobs 27 and 19: what the player carried comes back on the ground when it dies, even with the network gone
+    [Fact]
+    public void ADeadPlayersItemsComeBackEvenWhenNotConnected()
+    {
+        List<Item> items = Match(N.Helmet, N.Sandals);
+        Take(items[0]);
+        Take(items[1]);
+        PhotonNetwork.Disconnect();
+        Stats(Me).HP = 0;
+        Run("wait 0.1");
+        Assert.All(items, i => Assert.True(i.gameObject.activeSelf));
+    }
+
     // Job 28
     [Fact]
     public void ActiveItemsAreUsedWithFAtTheCursor()
@@ -157,8 +170,15 @@ public class ItemTests
         target = Me.transform.position + new Vector3(4, 0, 0);
         AI.transform.position = target;
         Run("wait 0.1");
+        Aim(Me.transform.position + new Vector3(0, 0, 4));
+        Run("hold F", "wait 0.1");
+        Assert.True(active.medusaHeadIndicator.activeSelf);
+        Assert.True(Vector3.Dot(active.medusaHeadIndicator.transform.forward, Vector3.forward) > 0.99f);
         Aim(target);
-        Assert.Contains("ItemCooldown: 30\n", Run("press F", "wait 0.1", "show"));
+        Run("wait 0.1");
+        Assert.True(Vector3.Dot(active.medusaHeadIndicator.transform.forward, Vector3.right) > 0.99f);
+        Assert.Contains("ItemCooldown: 30\n", Run("release F", "wait 0.1", "show"));
+        Assert.False(active.medusaHeadIndicator.activeSelf);
         GameObject gaze = active.medusaHeadCollider;
         Assert.True(gaze.activeInHierarchy);
         Assert.Equal(Me.transform.position, gaze.transform.position);
@@ -209,6 +229,12 @@ public class ItemTests
         AI.GetComponent<AICharacterControl>().enabled = true;
         Run("wait 0.1");
         Assert.Same(helmet.transform, AI.GetComponent<AICharacterControl>().target);
+        helmet.transform.position += new Vector3(30, 0, 0);
+        Run("wait 0.1");
+        Assert.Null(AI.GetComponent<AICharacterControl>().target);
+        helmet.transform.position = AI.transform.position + new Vector3(4, 0, 0);
+        Run("wait 0.1");
+        Assert.Same(helmet.transform, AI.GetComponent<AICharacterControl>().target);
         Run("wait 2");
         Assert.False(helmet.gameObject.activeSelf);
         Assert.Contains(helmet, AI.GetComponent<Inventory>().items);
@@ -237,6 +263,25 @@ public class ItemTests
         Run("wait 2.5");
         Assert.True(Child(GameObject.Find("Hydra"), "Breath").GetComponent<ParticleSystem>().isPlaying);
         Assert.InRange(Stats(Me).HP, 1, hp - 10);
+
+        // the AI comes in too; the player goes out, back in and out again, and the AI, still in, is struck on
+        AI.transform.position = new Vector3(-26, 0, 20);
+        foreach (float z in new[] { 0f, 16f, 0f })
+        {
+            Run("wait 0.1");
+            Me.transform.position = new Vector3(-30, 0, z);
+        }
+        hp = Stats(AI).HP;
+        Run("wait 2.5");
+        Assert.InRange(Stats(AI).HP, 1, hp - 10);
+
+        Child(GameObject.Find("Hydra"), "Breath").GetComponent<ParticleBasedDamage>().simpleAoEMode = true;
+        AI.transform.position = Vector3.zero;
+        Run("wait 0.1");
+        hp = Stats(Me).HP;
+        Me.transform.position = new Vector3(-30, 0, 16);
+        Run("wait 0.1");
+        Assert.Equal(hp - 10, Stats(Me).HP);
     }
 
     [Fact]
@@ -378,7 +423,14 @@ public class ItemTests
     [Fact]
     public void ASpawnedCharactersLightListenerLayerAndColourFollowWhetherItIsTheLocalPlayer()
     {
-        Match();
+        HostRoom();
+        Run("click ConfirmButton", "click AddAIButton", "wait 0.1", "click PlayButton", "wait 0.1");
+        GameObject other = PhotonNetwork.Instantiate("Player", new Vector3(0, 0, -20), Quaternion.identity, 0);
+        other.GetPhotonView().ownerId = PhotonNetwork.player.ID + 1;   // another client's player, here before ours spawns
+        Run("wait 1.1");
+        Assert.NotEqual(LayerMask.NameToLayer("LocalPlayer"), Child(other, "Body").layer);
+        Assert.NotEqual(Color.red, Child(other, "Body").GetComponent<Renderer>().material.color);
+
         GameObject light = Child(Me, "PlayerLight");
         Assert.True(light.activeSelf);
         Assert.False(Child(AI, "PlayerLight").activeSelf);

@@ -202,7 +202,7 @@ public class MatchTests
         Wait(0.3f);
         Vector3 travel = wave.transform.position - p;
         Assert.Equal(3f, travel.magnitude, 1);
-        Assert.True(Vector3.Dot((to - from).normalized, travel.normalized) > 0.7f, "the wave went " + travel);   // within 45 degrees
+        Assert.True(Vector3.Dot((to - from).normalized, travel.normalized) > 0.999f, "the wave went " + travel);
         Wait(0.6f);
         Assert.False(wave.activeSelf);
         Assert.Same(Me.transform, wave.transform.parent);
@@ -224,6 +224,16 @@ public class MatchTests
         Assert.Equal(40, foe.HP);
         Assert.Equal(100, me.HP);
         Assert.False(Powers(Me).bubbleObject.activeSelf);
+
+        Wait(1);
+        Aim(ai.transform.position);
+        Run("press Space", "wait 0.1");
+        Tremor tremor = Powers(Me).tremorObject.GetComponent<Tremor>();
+        tremor.enabled = false;
+        Assert.Equal(1f, foe.mvSpeed, 3);
+        ai.transform.position += new Vector3(0, 0, 20);   // then the foe leaves it
+        Wait(0.1f);
+        Assert.Equal(1f, foe.mvSpeed, 3);
     }
 
     [Fact]
@@ -271,6 +281,12 @@ public class MatchTests
         ai.transform.position += new Vector3(0, 0, -6);
         Wait(2);
         for (int i = 0; i < 3; i++) Assert.True(minions[i].transform.position.z < z[i] - 3, "minion " + i + " stayed");
+        Assert.False(Powers(Me).ultCollider.activeSelf);
+
+        me.energy = me.maxEnergy;   // cast again where nobody stands: no new minions
+        Aim(Me.transform.position + new Vector3(8, 0, 8));
+        Run("hold R", "wait 0.1", "release R", "wait 1.5");
+        Assert.Equal(3, Object.FindObjectsOfType<AthenaMinionControl>().Length);
     }
 
     [Theory]
@@ -418,6 +434,8 @@ public class MatchTests
         Powers(ai).Primary();
         Wait(0.4f);
         Assert.Equal(0.85f, Image("HealthBar").fillAmount, 3);
+        Assert.Equal(1f, Image("WhiteHealthBar").fillAmount);   // it waits a second
+        Wait(1.1f);
         Assert.InRange(Image("WhiteHealthBar").fillAmount, 0.86f, 0.99f);
         Wait(0.5f);
         Assert.Equal(0.85f, Image("WhiteHealthBar").fillAmount, 3);
@@ -495,10 +513,10 @@ public class MatchTests
     {
         StartMatch();
         HoldAI(new Vector3(10, 0, 10));
-        GameObject[] others = { OtherPlayer(new Vector3(0, 0, -20)), OtherPlayer(new Vector3(-20, 0, -20)) };
+        GameObject[] others = { OtherPlayer(new Vector3(0, 0, -20)), OtherPlayer(new Vector3(-20, 0, -20)), OtherPlayer(new Vector3(-20, 0, 0)) };
         Wait(0.1f);
         Stats(Me).HP = 0;
-        Assert.Contains("Placement: 4TH PLACE", Run("wait 1.2", "show"));
+        Assert.Contains("Placement: 5TH PLACE", Run("wait 1.2", "show"));
         CameraController cam = Camera.main.GetComponent<CameraController>();
 
         Run("click SpectateButton", "wait 0.1");
@@ -508,6 +526,11 @@ public class MatchTests
         Assert.Same(others[1], cam.player);
         Assert.False(Lamp(others[0]).activeSelf);
         Run("press Mouse0", "wait 0.1");
+        Assert.Same(others[2], cam.player);
+        PhotonNetwork.Destroy(others[2]);   // that player leaves the match
+        Run("wait 0.1", "press Space", "wait 0.1");
+        Assert.Same(others[1], cam.player);
+        Run("press Space", "wait 0.1");
         Assert.Same(others[0], cam.player);
 
         Stats(others[0]).HP = 0;
@@ -617,6 +640,14 @@ public class MatchTests
         Vector3 stands = ai.transform.position;
         Wait(1);
         Near(stands, ai.transform.position, 0.3f);
+
+        GameObject replica = PhotonNetwork.Instantiate("AICharacter", Me.transform.position + new Vector3(5, 0, 0), Quaternion.identity, 0);
+        replica.GetPhotonView().ownerId = PhotonNetwork.player.ID + 1;
+        Wait(0.1f);
+        replica.GetPhotonView().RPC("SetGod", PhotonTargets.All, god);   // as its owner sends it
+        Wait(0.5f);
+        Assert.NotNull(replica.GetComponent<AICharacterControl>().target);
+        Assert.Equal(0f, Powers(replica).timeUntilReady[2]);
     }
 
     [Fact]

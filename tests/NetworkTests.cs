@@ -134,6 +134,23 @@ public class NetworkTests
     }
 
     [Fact]
+    public void APlayerThatLeavesIsNoLongerListedOrCountedAsReady()
+    {
+        HostLobby();
+        Run("other join", "click AddAIButton", "wait 0.1");
+        // what the other player's lobby sends as it comes in and readies
+        PhotonView view = Object.FindObjectOfType<LobbyScript>().photonView;
+        view.RPC("AddToDict", PhotonTargets.MasterClient, 2, "Player 2 (Ready!)\n");
+        view.RPC("ReadyUpRPC", PhotonTargets.All);
+        view.RPC("UpdateList", PhotonTargets.MasterClient);
+        Assert.Contains("PlayerList: Player 1 (Host) | Player 2 (Ready!) | AI 1 (Ready!)", Run("wait 0.1", "show"));
+
+        string screen = Run("other leave", "wait 0.1", "show");
+        Assert.Contains("PlayerList: Player 1 (Host) | AI 1 (Ready!)\n", screen);
+        Assert.Contains("PlayerCount: 2/15 Players | 2/2 Ready Players", screen);
+    }
+
+    [Fact]
     public void NonHostReadyTogglesAndChangeHeroUnreadies()
     {
         Host.Start();

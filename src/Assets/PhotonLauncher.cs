@@ -120,7 +120,9 @@ public class PhotonLauncher : Photon.PunBehaviour
 
     public override void OnJoinedRoom()
     {
-        joinID = LowestAvailableID();
+        // the master takes its own slot; it hands the others theirs as they come in
+        if (PhotonNetwork.isMasterClient)
+            joinID = LowestAvailableID();
         LogFeedback("Joined room " + roomName + " with " + PhotonNetwork.room.PlayerCount + " Player(s)");
         Debug.Log("My ID is " + PhotonNetwork.player.ID + " and my joinID is " + joinID);
         Debug.Log("OnJoinedRoom() called by PUN. Now this client is in a room.\nFrom here on, your game is running. For reference, all callbacks are listed in enum: PhotonNetworkingMessage");
@@ -200,11 +202,18 @@ public class PhotonLauncher : Photon.PunBehaviour
         return -1;
     }
 
+    // fires whenever a PLAYER joins the room; only the master writes usedIDs, so two joiners can't take the same slot
+    public override void OnPhotonPlayerConnected(PhotonPlayer player)
+    {
+        if (PhotonNetwork.isMasterClient)
+            player.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "joinID", LowestAvailableID() } });
+    }
+
     // fires whenever a PLAYER leaves the room
     public override void OnPhotonPlayerDisconnected(PhotonPlayer player)
     {
         // if it has a valid joinID, make it available
-        if (player.CustomProperties.ContainsKey("joinID"))
+        if (PhotonNetwork.isMasterClient && player.CustomProperties.ContainsKey("joinID"))
         {
             int id = (int)player.CustomProperties["joinID"];
             if (id >= 0)

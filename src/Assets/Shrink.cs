@@ -33,9 +33,9 @@ public class Shrink : MonoBehaviour
                 currentTime = Time.time - startTime;
                 transform.localScale = Vector3.Lerp(oldColliderScale, newColliderScale, currentTime / time);
                 var temp = fireEdge.shape;
-                temp.radius = oldParticleScale * (1 - (currentTime / time));
+                temp.radius = oldParticleScale * (1 - Mathf.Min(currentTime / time, 1));
                 var temp3 = fireEdge.main;
-                temp3.maxParticles = (int)Mathf.Ceil(oldMaxParticles * (1 - (currentTime / time)));
+                temp3.maxParticles = (int)Mathf.Ceil(oldMaxParticles * (1 - Mathf.Min(currentTime / time, 1)));
                 miniMap.transform.localScale = Vector3.Lerp(oldMiniMapScale, newMiniMapScale, currentTime / time);
 
 
@@ -58,9 +58,9 @@ public class Shrink : MonoBehaviour
                 currentTime = Time.time - startTime;
                 transform.localScale = Vector3.Lerp(oldColliderScale, newColliderScale, currentTime / time);
                 var temp = fireEdge.shape;
-                temp.radius = newParticleScale + (newParticleScale * (1 - (currentTime / time)));
+                temp.radius = newParticleScale + (newParticleScale * (1 - Mathf.Min(currentTime / time, 1)));
                 var temp3 = fireEdge.main;
-                temp3.maxParticles = newMaxParticles + Mathf.CeilToInt(newMaxParticles * (1 - (currentTime / time)));
+                temp3.maxParticles = newMaxParticles + Mathf.CeilToInt(newMaxParticles * (1 - Mathf.Min(currentTime / time, 1)));
                 miniMap.transform.localScale = Vector3.Lerp(oldMiniMapScale, newMiniMapScale, currentTime / time);
 
 

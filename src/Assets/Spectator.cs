@@ -99,6 +99,10 @@ public class Spectator : MonoBehaviour
 
     private void UnwatchPlayerSpectated()
     {
+        // a player that left the match is already gone
+        if (playerSpectated == null)
+            return;
+
         Killable playerSpectatedKillable = playerSpectated.GetComponent<Killable>();
         playerSpectatedKillable.OnDeath -= OnSpectatedDeath;
 

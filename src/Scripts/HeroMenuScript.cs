@@ -71,17 +71,17 @@ public class HeroMenuScript : MonoBehaviour {
     }
 
     void Update() {
-        if (Time.time >= nextAbility) {
+        if (Time.timeSinceLevelLoad >= nextAbility) {
             switch (GameController.selectedGod) {
                 case Abilities.God.Zeus:
                     HeroAbilityDescription.text = ZeusAbilityDescriptions[Mathf.FloorToInt(nextAbility / timeStep) % 4];
                     HeroAbilityTitle.text = ZeusAbilityNames[Mathf.FloorToInt(nextAbility / timeStep) % 4];
-                    nextAbility = Mathf.FloorToInt(Time.time) + timeStep;
+                    nextAbility = Mathf.FloorToInt(Time.timeSinceLevelLoad) + timeStep;
                     break;
                 case Abilities.God.Poseidon:
                     HeroAbilityDescription.text = PoseidonAbilityDescriptions[Mathf.FloorToInt(nextAbility / timeStep) % 4];
                     HeroAbilityTitle.text = PoseidonAbilityNames[Mathf.FloorToInt(nextAbility / timeStep) % 4];
-                    nextAbility = Mathf.FloorToInt(Time.time) + timeStep;
+                    nextAbility = Mathf.FloorToInt(Time.timeSinceLevelLoad) + timeStep;
                     break;
             }
         }
@@ -100,7 +100,7 @@ public class HeroMenuScript : MonoBehaviour {
                     HeroAbility4.sprite = ZeusAbility4;
                     HeroAbilityDescription.text = ZeusAbilityDescriptions[Mathf.FloorToInt(nextAbility / timeStep) % 4];
                     HeroAbilityTitle.text = ZeusAbilityNames[Mathf.FloorToInt(nextAbility / timeStep) % 4];
-                    nextAbility = Mathf.FloorToInt(Time.time) + timeStep;
+                    nextAbility = Mathf.FloorToInt(Time.timeSinceLevelLoad) + timeStep;
                     break;
                 case Abilities.God.Poseidon:
                     HeroImage.sprite = HeroPortrait2.GetComponent<Image>().sprite;
@@ -110,7 +110,7 @@ public class HeroMenuScript : MonoBehaviour {
                     HeroAbility4.sprite = PoseidonAbility4;
                     HeroAbilityDescription.text = PoseidonAbilityDescriptions[Mathf.FloorToInt(nextAbility / timeStep) % 4];
                     HeroAbilityTitle.text = PoseidonAbilityNames[Mathf.FloorToInt(nextAbility / timeStep) % 4];
-                    nextAbility = Mathf.FloorToInt(Time.time) + timeStep;
+                    nextAbility = Mathf.FloorToInt(Time.timeSinceLevelLoad) + timeStep;
                     break;
                 case Abilities.God.Me:
                     HeroImage.sprite = HeroPortrait3.GetComponent<Image>().sprite;

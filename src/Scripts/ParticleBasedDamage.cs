@@ -36,7 +36,7 @@ public class ParticleBasedDamage : MonoBehaviour {
 					playersToDamage.Add (other);
 					timeSinceLastHits.Add (1f);
 	        	}
-	        	if (timeSinceLastHits [locationOfOther] > 1f) {
+	        	if (timeSinceLastHits [locationOfOther] >= 1f) {
 					creatureAttack.DoDamage (other);
 				}
 			} else {
@@ -55,6 +55,14 @@ public class ParticleBasedDamage : MonoBehaviour {
 			particleSystem.trigger.SetCollider (i, null);
 			playersToDamage.RemoveAt (i);
 			timeSinceLastHits.RemoveAt (i);
+			ShiftSlots (i);
+		}
+	}
+
+	// the players after a removed one move down a trigger slot, as they do in the list
+	void ShiftSlots(int i){
+		for (; !simpleAoEMode && i <= playersToDamage.Count; i++) {
+			particleSystem.trigger.SetCollider (i, i < playersToDamage.Count ? playersToDamage [i] : null);
 		}
 	}
 
@@ -67,6 +75,7 @@ public class ParticleBasedDamage : MonoBehaviour {
 				} else {
 					playersToDamage.RemoveAt (i);
 					timeSinceLastHits.RemoveAt (i);
+					ShiftSlots (i);
 					i--;
 				}
 			}

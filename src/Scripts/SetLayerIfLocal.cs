@@ -11,7 +11,8 @@ public class SetLayerIfLocal : MonoBehaviour {
 	}
 
 	void SetLayerOnPlayerSpawn (GameObject player) {
-		SetLayer(player, "LocalPlayer");
+		if (player == gameObject)
+			SetLayer(player, "LocalPlayer");
 	}
 	void SetLayer (GameObject o, string layerName) {
 	    o.layer = LayerMask.NameToLayer(layerName);

@@ -5,7 +5,9 @@ public class SetPlayerColor : Photon.PunBehaviour {
 	public Renderer[] thingsToColor;
 	public Color[] colors;
 	void Start () {
-		photonView.RPC ("SetColorWithJoinID", PhotonTargets.All, new object[]{PhotonLauncher.joinID});
+		// the owner sends its own join id; other clients' replicas of this player don't
+		if (photonView.isMine)
+			photonView.RPC ("SetColorWithJoinID", PhotonTargets.All, new object[]{PhotonLauncher.joinID});
 	}
 
 	[PunRPC]

@@ -38,7 +38,8 @@ public class Tremor : MonoBehaviour {
 	void OnTriggerExit(Collider other){
 		// find character stats
 		CharacterStats target = other.GetComponent<CharacterStats>();
-		if (target!= null && CheckIgnore (other)){
+		// only what is still slowed: OnDisable may have restored it already
+		if (target!= null && CheckIgnore (other) && AffectedStats.Contains (target)){
 			// restore the speed taken away on enter
 			target.mvSpeed /= 0.48f;
 			AffectedStats.Remove(target);

@@ -36,6 +36,7 @@ namespace Photon
         public virtual void OnPhotonCreateRoomFailed(object[] codeAndMsg) { }
         public virtual void OnJoinedRoom() { }
         public virtual void OnDisconnectedFromPhoton() { }
+        public virtual void OnPhotonPlayerConnected(PhotonPlayer newPlayer) { }
         public virtual void OnPhotonPlayerDisconnected(PhotonPlayer otherPlayer) { }
     }
 }
@@ -197,6 +198,7 @@ public static class PhotonNetwork
         {
             room = r;
             r.Join(player);
+            PhotonCloud.TakeSlot(r, player);   // the room's master is another player's game
             Answer("OnJoinedRoom");
         }
         return true;
@@ -282,6 +284,12 @@ public class PhotonView : UnityEngine.MonoBehaviour
 
     public void RPC(string methodName, PhotonTargets target, params object[] parameters)
     {
+        // as PUN: nothing is sent, nor run here, while not connected
+        if (!PhotonNetwork.connected)
+        {
+            Debug.LogError("Cannot send messages when not connected. Either connect to Photon OR use offline mode!");
+            return;
+        }
         bool here = target == PhotonTargets.All || target == PhotonTargets.AllBuffered || target == PhotonTargets.AllViaServer
             || target == PhotonTargets.AllBufferedViaServer || (target == PhotonTargets.MasterClient && PhotonNetwork.isMasterClient);
         if (here) Execute(methodName, parameters ?? new object[] { null });
@@ -312,8 +320,8 @@ public static class PhotonCloud
 {
     static readonly List<PhotonPlayer> others = new List<PhotonPlayer>();
 
-    // as that player's PhotonLauncher would: the lowest free join slot of the room, kept in both players' properties
-    static void TakeSlot(Room room, PhotonPlayer other)
+    // as the master's PhotonLauncher would, where the master is another player: the lowest free join slot of the room
+    internal static void TakeSlot(Room room, PhotonPlayer other)
     {
         var used = room.CustomProperties["usedIDs"] as bool[] ?? new bool[15];
         int slot = Array.IndexOf(used, false);
@@ -338,7 +346,8 @@ public static class PhotonCloud
         if (room == null || (room.MaxPlayers > 0 && room.PlayerCount >= room.MaxPlayers)) return false;
         var other = room.Join(new PhotonPlayer(0));
         others.Add(other);
-        TakeSlot(room, other);
+        if (room.master == PhotonNetwork.player) PhotonNetwork.Answer("OnPhotonPlayerConnected", other);
+        else TakeSlot(room, other);
         return true;
     }
 
@@ -351,6 +360,7 @@ public static class PhotonCloud
         others.Remove(other);
         PhotonNetwork.Answer("OnPhotonPlayerDisconnected", other);
         if (room.master == other) room.master = room.players[0];
+        if (room.master != PhotonNetwork.player) ((bool[])room.CustomProperties["usedIDs"])[(int)other.CustomProperties["joinID"]] = false;
         return true;
     }
 }

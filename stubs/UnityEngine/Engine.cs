@@ -295,6 +295,7 @@ namespace UnityEngine
             foreach (GameObject go in LiveObjects())
                 if (go.transform.parent == null && !go.keptOnLoad) DestroyTree(go);
             ActiveScene = name;
+            Time.levelLoadTime = Time.time;
             Suspend();
             try
             {

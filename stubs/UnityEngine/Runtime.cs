@@ -10,6 +10,8 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
+        public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
+        internal static float levelLoadTime;
         public static float fixedDeltaTime { get { return Engine.FrameTime; } }
 
         internal static void Advance(float dt)
@@ -22,7 +24,7 @@ namespace UnityEngine
         internal static void Reset()
         {
             timeScale = 1f;
-            time = deltaTime = realtimeSinceStartup = 0;
+            time = deltaTime = realtimeSinceStartup = levelLoadTime = 0;
         }
     }
 

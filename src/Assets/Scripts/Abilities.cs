@@ -564,6 +564,7 @@ public class Abilities : Photon.PunBehaviour, IPunObservable {
             Vector3 startPos = ultIndicator.transform.localPosition;
             while (ultIndicatorBool) {
                 camRay = Camera.main.ScreenPointToRay(Input.mousePosition);
+                hPlane.Raycast(camRay, out distance);
                 worldPos = camRay.GetPoint(distance);
                 ultIndicator.transform.position = worldPos;
                 yield return null;
@@ -602,7 +603,7 @@ public class Abilities : Photon.PunBehaviour, IPunObservable {
             poseidonAttackVisual.color = color;
 
             float animationTime = GetComponent<Animator>().GetCurrentAnimatorStateInfo(1).normalizedTime;
-            float t = (animationTime > 0.5f) ? 1f - animationTime : animationTime / 0.5f;
+            float t = (animationTime > 0.5f) ? (1f - animationTime) / 0.5f : animationTime / 0.5f;
             weapon.transform.localRotation = Quaternion.Slerp(startRotation, endRotation, t);
             poseidonAttackCollider.transform.localPosition += speed * Vector3.forward * Time.deltaTime;
             yield return null;
@@ -663,6 +664,7 @@ public class Abilities : Photon.PunBehaviour, IPunObservable {
             tidalWaveIndicatorBool = true;
             while (tidalWaveIndicatorBool) {
                 camRay = Camera.main.ScreenPointToRay(Input.mousePosition);
+                hPlane.Raycast(camRay, out distance);
                 worldPos = camRay.GetPoint(distance);
                 worldPos.y = tidalWaveOrigin.y;
 
@@ -933,6 +935,7 @@ public class Abilities : Photon.PunBehaviour, IPunObservable {
         ultCollider.transform.position = worldPos;
 
         OnHit hitDetector = ultCollider.GetComponent<OnHit>();
+        hitDetector.hit = false;   // a hit of an earlier cast doesn't count
         while (animator.GetCurrentAnimatorStateInfo(0).IsName("PlayerAthenaUlt")) {
             if (hitDetector.hit) {
                 break;
@@ -941,6 +944,7 @@ public class Abilities : Photon.PunBehaviour, IPunObservable {
             yield return null;
         }
 
+        ultCollider.SetActive(false);
         UnrootSelf();
         if (hitDetector.hit && photonView.isMine) {
             Abilities hitterAbilities = hitDetector.hitter.GetComponent<Abilities>();
@@ -981,6 +985,7 @@ public class Abilities : Photon.PunBehaviour, IPunObservable {
             Vector3 startPos = ultCastIndicator.transform.localPosition;
             while (ultIndicatorBool) {
                 camRay = Camera.main.ScreenPointToRay(Input.mousePosition);
+                hPlane.Raycast(camRay, out distance);
                 worldPos = camRay.GetPoint(distance);
                 ultCastIndicator.transform.position = worldPos;
                 yield return null;

@@ -160,7 +160,14 @@ public class Inventory : Photon.PunBehaviour, IPunObservable
                 item.DeactivateItem(stats);
             }
 
-            item.photonView.RPC("Spawn", PhotonTargets.All, transform.position);
+            if (PhotonNetwork.connected)
+            {
+                item.photonView.RPC("Spawn", PhotonTargets.All, transform.position);
+            }
+            else
+            {
+                item.Spawn(transform.position);
+            }
 
             if (ItemsChanged != null)
             {
@@ -186,7 +193,14 @@ public class Inventory : Photon.PunBehaviour, IPunObservable
                 removedItem.DeactivateItem(stats);
             }
 
-            removedItem.photonView.RPC("Spawn", PhotonTargets.All, transform.position);
+            if (PhotonNetwork.connected)
+            {
+                removedItem.photonView.RPC("Spawn", PhotonTargets.All, transform.position);
+            }
+            else
+            {
+                removedItem.Spawn(transform.position);
+            }
 
             if (ActiveItemChanged != null)
             {

@@ -143,7 +143,7 @@ public class GameController : Photon.PunBehaviour {
             shrinkPipe.ShrinkItem (shrinks, 60);
 		}
 
-        if (Input.GetKeyDown(KeyCode.Escape)){
+        if (Input.GetKeyDown(KeyCode.Escape) && CharacterStats.localPlayerInstance != null){
             pauseMenu.SetActive(!pauseMenu.activeSelf);
             CharacterStats.localPlayerInstance.GetComponent<Abilities>().enabled = !pauseMenu.activeSelf;
             CharacterStats.localPlayerInstance.GetComponent<Player>().enabled = !pauseMenu.activeSelf;

@@ -64,7 +64,7 @@ public class AICharacterControl : Photon.PunBehaviour
                 // Let her defense always fire when it's ready (almost always works)
                 // dunno if we should do this for all bots in general but
                 // getting defense off is probably a good thing
-                if (abilities.god != Abilities.God.Poseidon && abilities.IsAbilityReady(2))
+                if (photonView.isMine && abilities.god != Abilities.God.Poseidon && abilities.IsAbilityReady(2))
                 {
                     object[] parameters = { this.transform.forward + this.transform.position };
                     abilities.photonView.RPC("Defense", PhotonTargets.All, parameters);

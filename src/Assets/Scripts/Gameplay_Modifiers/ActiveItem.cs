@@ -331,13 +331,24 @@ public class ActiveItem : Photon.PunBehaviour, IPunObservable
         {
             Vector3 worldPos = camRay.GetPoint(distance);
 
-            // rotate activeItemIndicator to mouse cursor on horizontal plane
-            Vector3 forward = worldPos - transform.position;
-            forward.y = 0;
-            forward.Normalize();
-            activeItemIndicator.transform.rotation = Quaternion.LookRotation(forward);
+            medusaHeadIndicator.SetActive(true);
+            while (activeItemIndicatorBool)
+            {
+                camRay = Camera.main.ScreenPointToRay(Input.mousePosition);
+                if (hPlane.Raycast(camRay, out distance))
+                {
+                    worldPos = camRay.GetPoint(distance);
+                }
 
-            yield return null;
+                // rotate medusaHeadIndicator to mouse cursor on horizontal plane
+                Vector3 forward = worldPos - transform.position;
+                forward.y = 0;
+                forward.Normalize();
+                medusaHeadIndicator.transform.rotation = Quaternion.LookRotation(forward);
+
+                yield return null;
+            }
+            medusaHeadIndicator.SetActive(false);
         }
     }
 

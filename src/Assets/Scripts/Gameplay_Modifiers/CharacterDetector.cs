@@ -31,12 +31,14 @@ public class CharacterDetector : MonoBehaviour
             Killable killable = thing.GetComponent<Killable>();
             if (killable != null)
             {
+                killable.OnDeath -= RemoveOnDeath;   // once, however often it comes back in
                 killable.OnDeath += RemoveOnDeath;
             }
 
             Item item = thing as Item;
             if (item != null)
             {
+                item.OnPickUp -= RemoveOnDeath;
                 item.OnPickUp += RemoveOnDeath;
             }
 
@@ -51,10 +53,16 @@ public class CharacterDetector : MonoBehaviour
 
     private void OnTriggerExit(Collider other)
     {
-        if (other.gameObject.GetComponent<CharacterStats>() != null)
+        // an item is known by its parent, as on the way in
+        Item item = other.transform.parent != null ? other.transform.parent.GetComponent<Item>() : null;
+        if (other.gameObject.GetComponent<CharacterStats>() != null || item != null)
         {
 
             thingsInArea.Remove(other.gameObject);
+            if (item != null)
+            {
+                thingsInArea.Remove(item.gameObject);
+            }
             if (targetOwner != null)
             {
                 SelectNewTarget();

@@ -503,6 +503,19 @@ public class LobbyScript : PunBehaviour
         }
     }
 
+    // a player that left (by Exit or otherwise) is no longer listed or counted
+    public override void OnPhotonPlayerDisconnected(PhotonPlayer player)
+    {
+        if (PhotonNetwork.isMasterClient && playerTextDict.ContainsKey(player.ID))
+        {
+            if (playerTextDict[player.ID].Contains("(Ready!)"))
+                readyPlayerCount--;
+            playerTextDict.Remove(player.ID);
+            CallUpdateDict();
+            photonView.RPC("UpdateList", PhotonTargets.MasterClient);
+        }
+    }
+
     private void ChangeHero()
     {
         if (!PhotonNetwork.isMasterClient)
@@ -546,7 +559,8 @@ public class LobbyScript : PunBehaviour
     {
         if (PhotonNetwork.room.MaxPlayers > PhotonNetwork.room.PlayerCount)
         {
-            PhotonNetwork.room.MaxPlayers--;
+            if (PhotonNetwork.isMasterClient) // the room's size is shared: one change per AI
+                PhotonNetwork.room.MaxPlayers--;
             GameController.AICount++;
             readyPlayerCount++;
         }
@@ -569,7 +583,8 @@ public class LobbyScript : PunBehaviour
         if(GameController.AICount>0)
         {
             GameController.AICount--;
-            PhotonNetwork.room.MaxPlayers++;
+            if (PhotonNetwork.isMasterClient)
+                PhotonNetwork.room.MaxPlayers++;
             readyPlayerCount--;
         }
     }

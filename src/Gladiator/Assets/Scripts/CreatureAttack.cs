@@ -65,6 +65,8 @@ public class CreatureAttack : MonoBehaviour
             target = other.transform;
             if (playersInArea.Count == 0)
             {
+                if (targetingRoutine != null)
+                    StopCoroutine(targetingRoutine);
                 targetingRoutine = StartCoroutine(TargetingRoutine());
             }
             playersInArea.Add(other);

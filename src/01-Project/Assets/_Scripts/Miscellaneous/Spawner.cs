@@ -25,6 +25,9 @@ public class Spawner : Photon.PunBehaviour
 
     public enum SpawnPattern { Line, Circle, Fill };
 
+    // one event code for every spawner, below Photon's reserved codes; the view id in the content tells them apart
+    private const byte SpawnEventCode = 1;
+
     /// <summary>
     /// Spawn a prefab at this transform
     /// </summary>
@@ -109,15 +112,15 @@ public class Spawner : Photon.PunBehaviour
     /// <param name="rotation">Rotation to spawn with</param>
     private void NetworkedInstantiate(Vector3 position, Quaternion rotation)
     {
-        object[] content = new object[] { position, rotation };
-        PhotonNetwork.RaiseEvent((byte)photonView.viewID, content, true, null);
+        object[] content = new object[] { position, rotation, photonView.viewID };
+        PhotonNetwork.RaiseEvent(SpawnEventCode, content, true, null);
         Instantiate(prefabToSpawn, position, rotation, transform);
     }
 
     // Callback function for when event is raised
     private void OnEvent(byte eventcode, object content, int senderid)
     {
-        if (eventcode == (byte)photonView.viewID)
+        if (eventcode == SpawnEventCode && (int)((object[])content)[2] == photonView.viewID)
         {
             object[] datas = (object[])content;
             Vector3 position = (Vector3)datas[0];

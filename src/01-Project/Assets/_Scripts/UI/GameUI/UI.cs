@@ -114,7 +114,7 @@ public class UI : MonoBehaviour
 		//is still taking damage, the next health point is at 50% in this exaggerated case, the second condition will not set
 		//the next health point to 50%, it will still be at 75% until the delay is over from the first damage
 
-		if (healthPercent <= nextPercentHealth && !healthReduce)
+		if (healthPercent < nextPercentHealth && !healthReduce)
 		{
 			nextPercentHealth = healthPercent;
 			startTime = Time.time;
@@ -133,7 +133,7 @@ public class UI : MonoBehaviour
 			healthReduce = false;
 		}
 
-		if (startTime < Time.time + waitTime && changed)
+		if (startTime + waitTime < Time.time && changed)
 		{
 			
 			healthReduce = true;

@@ -389,6 +389,7 @@ public class TutorialCanvasScript : MonoBehaviour
                         abilityGreen = Time.time + addTime;
 
                         MouseRCGreen.SetActive(true);
+                        MouseRCRed.SetActive(false);
                     }
                 } 
                 else if (abilityRed < Time.time && !abilityGreenB)
