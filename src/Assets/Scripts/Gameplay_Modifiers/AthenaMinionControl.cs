@@ -87,20 +87,20 @@ public class AthenaMinionControl : Photon.PunBehaviour
         {
             case Flank.Rear:
                 {
-                    Vector3 haha = target.position - master.position;
-                    return target.position + haha;
+                    Vector3 offset = target.position - master.position;
+                    return target.position + offset;
                 }
             case Flank.Left:
                 {
-                    Vector3 haha = master.position - target.position;
-                    haha = Quaternion.Euler(0, -90, 0) * haha;
-                    return target.position + haha;
+                    Vector3 offset = master.position - target.position;
+                    offset = Quaternion.Euler(0, -90, 0) * offset;
+                    return target.position + offset;
                 }
             case Flank.Right:
                 {
-                    Vector3 haha = master.position - target.position;
-                    haha = Quaternion.Euler(0, 90, 0) * haha;
-                    return target.position + haha;
+                    Vector3 offset = master.position - target.position;
+                    offset = Quaternion.Euler(0, 90, 0) * offset;
+                    return target.position + offset;
                 }
             default:
                 return Vector3.zero;
