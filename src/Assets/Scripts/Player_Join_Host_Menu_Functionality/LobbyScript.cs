@@ -169,25 +169,25 @@ public class LobbyScript : PunBehaviour
         PlayerList.text = text;
     }
 
-    private void UnparseDict(out int[] array1, out string[] array2, out int[] array3, out string[] array4)
+    private void UnparseDict(out int[] playerKeys, out string[] playerTexts, out int[] AIKeys, out string[] AITexts)
     {
         int idx = 0;
-        array1 = new int[playerTextDict.Count];
-        array2 = new string[playerTextDict.Count];
-        array3 = new int[AITextDict.Count];
-        array4 = new string[AITextDict.Count];
+        playerKeys = new int[playerTextDict.Count];
+        playerTexts = new string[playerTextDict.Count];
+        AIKeys = new int[AITextDict.Count];
+        AITexts = new string[AITextDict.Count];
         foreach( KeyValuePair<int,string> kvp in playerTextDict)
         {
-            array1[idx] = kvp.Key;
-            array2[idx] = kvp.Value;
+            playerKeys[idx] = kvp.Key;
+            playerTexts[idx] = kvp.Value;
             idx++;
         }
 
         idx = 0;
         foreach (KeyValuePair<int, string> kvp in AITextDict)
         {
-            array3[idx] = kvp.Key;
-            array4[idx] = kvp.Value;
+            AIKeys[idx] = kvp.Key;
+            AITexts[idx] = kvp.Value;
             idx++;
         }
     }
@@ -214,13 +214,13 @@ public class LobbyScript : PunBehaviour
 
     private void CallUpdateDict()
     {
-        int[] keyList;
-        string[] textList;
-        int[] keyList2;
-        string[] textList2;
+        int[] playerKeys;
+        string[] playerTexts;
+        int[] AIKeys;
+        string[] AITexts;
 
-        UnparseDict(out keyList, out textList, out keyList2, out textList2);
-        photonView.RPC("UpdateDict", PhotonTargets.Others, keyList, textList, keyList2, textList2);
+        UnparseDict(out playerKeys, out playerTexts, out AIKeys, out AITexts);
+        photonView.RPC("UpdateDict", PhotonTargets.Others, playerKeys, playerTexts, AIKeys, AITexts);
     }
 
     [PunRPC]
