@@ -74,13 +74,13 @@ public class HeroMenuScript : MonoBehaviour {
         if (Time.timeSinceLevelLoad >= nextAbility) {
             switch (GameController.selectedGod) {
                 case Abilities.God.Zeus:
-                    HeroAbilityDescription.text = ZeusAbilityDescriptions[Mathf.FloorToInt(nextAbility / timeStep) % 4];
-                    HeroAbilityTitle.text = ZeusAbilityNames[Mathf.FloorToInt(nextAbility / timeStep) % 4];
+                    HeroAbilityDescription.text = ZeusAbilityDescriptions[Mathf.FloorToInt(nextAbility / timeStep) % Abilities.numAbilities];
+                    HeroAbilityTitle.text = ZeusAbilityNames[Mathf.FloorToInt(nextAbility / timeStep) % Abilities.numAbilities];
                     nextAbility = Mathf.FloorToInt(Time.timeSinceLevelLoad) + timeStep;
                     break;
                 case Abilities.God.Poseidon:
-                    HeroAbilityDescription.text = PoseidonAbilityDescriptions[Mathf.FloorToInt(nextAbility / timeStep) % 4];
-                    HeroAbilityTitle.text = PoseidonAbilityNames[Mathf.FloorToInt(nextAbility / timeStep) % 4];
+                    HeroAbilityDescription.text = PoseidonAbilityDescriptions[Mathf.FloorToInt(nextAbility / timeStep) % Abilities.numAbilities];
+                    HeroAbilityTitle.text = PoseidonAbilityNames[Mathf.FloorToInt(nextAbility / timeStep) % Abilities.numAbilities];
                     nextAbility = Mathf.FloorToInt(Time.timeSinceLevelLoad) + timeStep;
                     break;
             }
@@ -98,8 +98,8 @@ public class HeroMenuScript : MonoBehaviour {
                     HeroAbility2.sprite = ZeusAbility2;
                     HeroAbility3.sprite = ZeusAbility3;
                     HeroAbility4.sprite = ZeusAbility4;
-                    HeroAbilityDescription.text = ZeusAbilityDescriptions[Mathf.FloorToInt(nextAbility / timeStep) % 4];
-                    HeroAbilityTitle.text = ZeusAbilityNames[Mathf.FloorToInt(nextAbility / timeStep) % 4];
+                    HeroAbilityDescription.text = ZeusAbilityDescriptions[Mathf.FloorToInt(nextAbility / timeStep) % Abilities.numAbilities];
+                    HeroAbilityTitle.text = ZeusAbilityNames[Mathf.FloorToInt(nextAbility / timeStep) % Abilities.numAbilities];
                     nextAbility = Mathf.FloorToInt(Time.timeSinceLevelLoad) + timeStep;
                     break;
                 case Abilities.God.Poseidon:
@@ -108,8 +108,8 @@ public class HeroMenuScript : MonoBehaviour {
                     HeroAbility2.sprite = PoseidonAbility2;
                     HeroAbility3.sprite = PoseidonAbility3;
                     HeroAbility4.sprite = PoseidonAbility4;
-                    HeroAbilityDescription.text = PoseidonAbilityDescriptions[Mathf.FloorToInt(nextAbility / timeStep) % 4];
-                    HeroAbilityTitle.text = PoseidonAbilityNames[Mathf.FloorToInt(nextAbility / timeStep) % 4];
+                    HeroAbilityDescription.text = PoseidonAbilityDescriptions[Mathf.FloorToInt(nextAbility / timeStep) % Abilities.numAbilities];
+                    HeroAbilityTitle.text = PoseidonAbilityNames[Mathf.FloorToInt(nextAbility / timeStep) % Abilities.numAbilities];
                     nextAbility = Mathf.FloorToInt(Time.timeSinceLevelLoad) + timeStep;
                     break;
                 case Abilities.God.Me:

@@ -387,7 +387,7 @@ public class Abilities : Photon.PunBehaviour, IPunObservable {
 
     [PunRPC]
     public void Ultimate(object parameters) {
-        if (ActivateAbilityIfReady(3)) {
+        if (ActivateAbilityIfReady(ultAbilityNumber)) {
             if (sounds != null) sounds.PlayAbilitySound(3);
             switch (god) {
                 case God.Zeus:
@@ -409,7 +409,7 @@ public class Abilities : Photon.PunBehaviour, IPunObservable {
     }
 
     public void UltimateIndicator() {
-        if (IsAbilityReady(3)) {
+        if (IsAbilityReady(ultAbilityNumber)) {
             switch (god) {
                 case God.Zeus:
                     ultIndicatorBool = true;

@@ -165,7 +165,7 @@ public class UI : MonoBehaviour
 			int seconds = (int)GameController.Instance.UITime % 60;
 			string pad = seconds < 10 ? ("0") : (string.Empty);
 
-			timeUntilShrink.text = (int)GameController.Instance.UITime % 60 == 0 ? "1:00" : "0:" + pad + (int)GameController.Instance.UITime % 60;
+			timeUntilShrink.text = seconds == 0 ? "1:00" : "0:" + pad + seconds;
 		}
 	}
 
