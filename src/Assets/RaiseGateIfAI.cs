@@ -16,9 +16,9 @@ public class RaiseGateIfAI : MonoBehaviour
         while (!GameController.Instance.gameStarted)
             yield return null;
 
-        GameObject test = GameObject.Find("AICharacter(Clone)");
+        GameObject ai = GameObject.Find("AICharacter(Clone)");
 
-        if(test != null)
+        if(ai != null)
         {
             gameObject.SetActive(false);
         }

@@ -10,8 +10,7 @@ public class Shrink : MonoBehaviour
 
     public void ShrinkItem(int count, int time)
     {
-        float shrinkTime = Time.time;
-        StartCoroutine(ShrinkThings(shrinkTime, time, count));
+        StartCoroutine(ShrinkThings(Time.time, time, count));
     }
 
     private IEnumerator ShrinkThings(float startTime, int time, int count)
