@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 using N = Item.Name;
 
-// Jobs 27-33: items, active items, spawners, monsters, tooltips, the tutorial and the small components,
+// Items, active items, spawners, monsters, tooltips, the tutorial and the small components,
 // played through the scenes as a player would; then the rules they rest on
 public class ItemTests
 {
@@ -76,7 +76,6 @@ public class ItemTests
 
     static float Flat(Vector3 a, Vector3 b) { return Vector3.Distance(new Vector3(a.x, 0, a.z), new Vector3(b.x, 0, b.z)); }
 
-    // Job 27
     [Fact]
     public void ThePromptShowsNearAnItemAndEPicksItUpAndKeysDropIt()
     {
@@ -119,7 +118,7 @@ public class ItemTests
         Assert.Equal("rect", Slot("ActiveSlot").sprite.name);
     }
 
-    // Jobs 27 and 19: what the player carried comes back on the ground when it dies, even with the network gone
+    // what the player carried comes back on the ground when it dies, even with the network gone
     [Fact]
     public void ADeadPlayersItemsComeBackEvenWhenNotConnected()
     {
@@ -132,7 +131,6 @@ public class ItemTests
         Assert.All(items, i => Assert.True(i.gameObject.activeSelf));
     }
 
-    // Job 28
     [Fact]
     public void ActiveItemsAreUsedWithFAtTheCursor()
     {
@@ -190,7 +188,6 @@ public class ItemTests
         Assert.Equal(1f, Stats(AI).mvSpeed, 3);
     }
 
-    // Job 29
     [Fact]
     public void ItemSpawnersFillMonstersInventoriesOrLayOneItemAndThePillarsStandInACircle()
     {
@@ -219,7 +216,7 @@ public class ItemTests
         Assert.All(ring, p => Assert.Equal(5f, Vector3.Distance(p.position, pillars.transform.position), 3));
     }
 
-    // Jobs 26 and 19: the AI goes for an item it sees, and a dead character drops what it carried
+    // the AI goes for an item it sees, and a dead character drops what it carried
     [Fact]
     public void TheAIPicksUpAnItemInSightAndDropsItWhenItDies()
     {
@@ -247,7 +244,6 @@ public class ItemTests
         Assert.True(Flat(fell, helmet.transform.position) < 1.5f);
     }
 
-    // Job 30
     [Fact]
     public void MonstersAttackPlayersInTheirAreaDirectlyOrByParticles()
     {
@@ -311,7 +307,6 @@ public class ItemTests
         Assert.Null(GameObject.Find("ShrineWall"));
     }
 
-    // Job 31
     [Fact]
     public void TooltipsShowOverAbilityAndItemIconsAndDescriptionsOnHover()
     {
@@ -332,7 +327,6 @@ public class ItemTests
         Assert.Contains("InfoTitle: Lightning\n", Run("point UltimateInfo", "show"));
     }
 
-    // Job 32
     static readonly string[] Lessons = { "Welcome1", "Welcome2", "Movement", "AbilityIntro", "AbilityPrimary", "AbilitySecondary", "AbilityMovement",
         "AbilityUltDesc1", "AbilityUltDesc2", "AbilityUlt", "Item", "Camp1", "Camp2", "Camp3", "Final1", "Final2" };
 
@@ -419,7 +413,6 @@ public class ItemTests
         Assert.Null(GameObject.Find("Gate"));
     }
 
-    // Job 33
     [Fact]
     public void ASpawnedCharactersLightListenerLayerAndColourFollowWhetherItIsTheLocalPlayer()
     {

@@ -5,7 +5,7 @@ using UnityEngine.AI;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 11-26: the match in MainScene, played through the host as a player would; then the rules the jobs rest on
+// The match in MainScene, played through the host as a player would; then the rules it rests on
 public class MatchTests
 {
     static string Run(params string[] commands)

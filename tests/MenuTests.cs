@@ -4,7 +4,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Jobs 1-4: the start, the main menu, credits and options, played through the host as a player would
+// The start, the main menu, credits and options, played through the host as a player would
 public class MenuTests
 {
     static string Play(params string[] commands)

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 5-10: host or join a room, the lobby as host and non-host, hero select, hero menu, played as a player would
+// Host or join a room, the lobby as host and non-host, hero select, hero menu, played as a player would
 public class NetworkTests
 {
     static readonly string[] Slots = { "Primary", "Secondary", "Defense", "Ultimate" };
