@@ -160,14 +160,7 @@ public class Inventory : Photon.PunBehaviour, IPunObservable
                 item.DeactivateItem(stats);
             }
 
-            if (PhotonNetwork.connected)
-            {
-                item.photonView.RPC("Spawn", PhotonTargets.All, transform.position);
-            }
-            else
-            {
-                item.Spawn(transform.position);
-            }
+            SpawnHere(item);
 
             if (ItemsChanged != null)
             {
@@ -193,14 +186,7 @@ public class Inventory : Photon.PunBehaviour, IPunObservable
                 removedItem.DeactivateItem(stats);
             }
 
-            if (PhotonNetwork.connected)
-            {
-                removedItem.photonView.RPC("Spawn", PhotonTargets.All, transform.position);
-            }
-            else
-            {
-                removedItem.Spawn(transform.position);
-            }
+            SpawnHere(removedItem);
 
             if (ActiveItemChanged != null)
             {
@@ -210,6 +196,19 @@ public class Inventory : Photon.PunBehaviour, IPunObservable
             {
                 photonView.RPC("DequipVisual", PhotonTargets.All, removedItem.itemName);
             }
+        }
+    }
+
+    // the item comes back on the ground here; offline no RPC goes out, so it comes back on this client alone
+    private void SpawnHere(Item item)
+    {
+        if (PhotonNetwork.connected)
+        {
+            item.photonView.RPC("Spawn", PhotonTargets.All, transform.position);
+        }
+        else
+        {
+            item.Spawn(transform.position);
         }
     }
 
